@@ -1,0 +1,71 @@
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+
+public class GraphicsLevelControl : MonoBehaviour
+{
+    [SerializeField] private AudioClip moveSliderSound;
+    private Slider mainSlider;
+    private float currentScrollbarValue;
+    [SerializeField] private TextMeshProUGUI qualityNameDisplay = null;
+    [SerializeField] private GameObject objectToAnimate = null;
+    private Animator anim;
+
+    private void Awake()
+    {
+        anim = objectToAnimate.GetComponent<Animator>();
+    }
+
+    private void OnEnable()
+    {
+        mainSlider = GetComponent<Slider>();
+        // Setting value below can fire the slider's change event. While interactable is false,
+        // SetGraphicsLevel ignores that call, so restoring the saved position plays no sound and
+        // leaves the temp level alone.
+        mainSlider.interactable = false;
+
+        mainSlider.value = GlobalManager.instance.qualityLevelSlider;
+        currentScrollbarValue = mainSlider.value;
+        qualityNameDisplay.text = QualitySettings.names[GlobalManager.instance.qualityLevel];
+        mainSlider.interactable = true;
+    }
+
+    // THIS SHOULD ONLY BE ADDED TO VALUE; ADDING TO INT ALSO WORKS I THINK BUT NOT ON SLIDER OR ENUM
+    public void SetGraphicsLevel()
+    {
+        if (mainSlider.interactable)
+        {
+            if(moveSliderSound)
+            {
+                SoundManager.PlaySFX(moveSliderSound, true, 0, SoundManager.GetVolumeSFX() * 1, 1, transform.position);
+            }
+
+
+            // The temp level moves one step per call whatever the size of the change, so each
+            // slider step must match one quality level.
+            if (mainSlider.value > currentScrollbarValue)
+            {
+                GlobalManager.instance.tempQualityLevel++;
+            }
+            if (mainSlider.value < currentScrollbarValue)
+            {
+                GlobalManager.instance.tempQualityLevel--;
+            }
+            currentScrollbarValue = mainSlider.value;
+            GlobalManager.instance.tempQualityLevelSlider = mainSlider.value;
+
+            qualityNameDisplay.text = QualitySettings.names[GlobalManager.instance.tempQualityLevel];
+            GlobalManager.instance.settingHaveChangedFromOriginal = true;
+        }
+    }
+
+    public void Selected()
+    {
+        anim.Play("Highlighted");
+    }
+
+    public void Deselected()
+    {
+        anim.Play("Normal");
+    }
+}
