@@ -1221,7 +1221,7 @@ public class EnemyController : MonoBehaviour
                     }
 
                     Transform healthRegenUIInstance = PoolManager.Pools["PoolManager"].Spawn(healthRegenUI, transform.position + Vector3.up * 3f, Quaternion.identity);
-                    healthRegenUIInstance.GetComponent<WorldSpaceHandler_PickupAnim>().ShowUIText(uiText);
+                    healthRegenUIInstance.GetComponent<WorldSpaceHandler>().Spawn(uiText);
                 }
 
                 Camera.main.GetComponent<UIManager>().UpdateHealthCounter(playerHealth.currentHealth, playerHealth.startingHealth);

@@ -151,9 +151,9 @@ public class Health : MonoBehaviour
 
         if (deathParticles)
         {
-            Transform particles = PoolManager.Pools["PoolManager"].Spawn(deathParticles, transform.position + Vector3.up / 2, Quaternion.identity);
+            Transform deathEffect = PoolManager.Pools["PoolManager"].Spawn(deathParticles, transform.position + Vector3.up / 2, Quaternion.identity);
             // Returned to the pool after one particle cycle.
-            PoolManager.Pools["PoolManager"].Despawn(particles, particles.GetComponent<ParticleSystem>().main.duration);
+            PoolManager.Pools["PoolManager"].Despawn(deathEffect, deathEffect.GetComponent<ParticleSystem>().main.duration);
 
         }
 
@@ -335,6 +335,11 @@ public class Health : MonoBehaviour
                 {
                     spawned.GetComponent<WeaponSpawner>().SpawnWeapon();
                 }
+
+                if (spawned.GetComponent<MiniSlugSpawner>())
+                {
+                    spawned.GetComponent<MiniSlugSpawner>().SpawnSlugs();
+                }
             }
         }
 
@@ -361,8 +366,8 @@ public class Health : MonoBehaviour
 
     IEnumerator<float> ResetMeleeBool()
     {
-        // The melee cooldown depends on the character: 0.5 s for Hero, 0.3 s for Ninja.
-        if (GlobalManager.instance.playerCharacter == GlobalManager.character.Hero)
+        // The melee cooldown depends on the character: 0.5 s for Soldier, 0.3 s for Ninja.
+        if (GlobalManager.instance.playerCharacter == GlobalManager.character.Soldier)
         {
             yield return Timing.WaitForSeconds(0.5f);
         }
@@ -376,7 +381,7 @@ public class Health : MonoBehaviour
     }
 
     //Take damage here, seperately for both Player and Enemy
-    public void TakeDamage(int amount, float flashDuration, float shakeStrength, float shakeInitialDelay, bool isMelee)
+    public void TakeDamage(int amount, float flashDuration = 0f, float shakeStrength = 0f, float shakeInitialDelay = 0f, bool isMelee = false)
     {
         // Dead objects ignore damage, and melee hits are ignored during the melee cooldown. The
         // player takes no damage while flashing, so flashDuration is the player's invulnerability

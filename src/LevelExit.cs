@@ -63,7 +63,7 @@ public class LevelExit : MonoBehaviour
             player.PlayerExit();
 
             // Each character has its own sequence; any other character gets none.
-            if (GlobalManager.instance.playerCharacter == GlobalManager.character.Hero)
+            if (GlobalManager.instance.playerCharacter == GlobalManager.character.Soldier)
             {
                 Timing.RunCoroutine(PlayerHelicopterExitSequence());
             }

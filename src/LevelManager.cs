@@ -103,7 +103,7 @@ public class LevelManager : MonoBehaviour
 		GlobalManager.instance.gameplayFrozen = true;
 		GlobalManager.instance.canPause = false;
 
-		GlobalManager.instance.UpdateMusic(levelMusic);
+		GlobalManager.instance.UpdateMusic(levelMusic, 0.25f);
 
 		enemySpawners = FindObjectsOfType<EnemyTileSpawner>();
 		currentWaveTime = 0f;

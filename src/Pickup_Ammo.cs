@@ -130,7 +130,7 @@ public class Pickup_Ammo : Pickup_Base
 				}
 			}
 
-			newUI.GetComponent<WorldSpaceHandler_PickupAnim>().ShowUIText(spawnString);
+			newUI.GetComponent<WorldSpaceHandler>().Spawn(spawnString);
 		}
 
 		// base.CollectObject despawns this object, so it has to run last.

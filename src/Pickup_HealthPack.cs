@@ -58,7 +58,7 @@ public class Pickup_HealthPack : Pickup_Base
             if (healthRestored <= 0) {
                 spawnString = "Health at Max";
             }
-			newUI.GetComponent<WorldSpaceHandler_PickupAnim>().ShowUIText(spawnString);
+			newUI.GetComponent<WorldSpaceHandler>().Spawn(spawnString);
 		}
 
         // The counter is refreshed after health changes so it shows the new value.

@@ -21,7 +21,7 @@ public class Showcase_HDScreenshots : MonoBehaviour
     public static string ScreenShotName()
 	{
 		// Names go down to the second, so two shots taken in the same second share a name.
-		return string.Format("/screenshots/Screen_{0}.png", System.DateTime.Now.ToString("MM-dd-yyyy_HH-mm-ss"));
+		return string.Format("screenshots/Screen_{0}.png", System.DateTime.Now.ToString("MM-dd-yyyy_HH-mm-ss"));
 	}
 
 	void Update () 

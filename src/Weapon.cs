@@ -289,7 +289,7 @@ public class Weapon : MonoBehaviour
             IncrementAmmoCount();
 
             Vector3 newRot = player.fireRefernece.eulerAngles;
-            float spread = fireSpread * player.recoilMultiplier;
+            float spread = fireSpread;
             if (!GlobalManager.instance.upgrade_IncreaseAccuracy) spread = fireSpread * player.recoilMultiplier;
             newRot.y += Random.Range(-spread, spread);
 
