@@ -1,4 +1,3 @@
-using Example;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -10,9 +9,9 @@ namespace Tests
         [Fact]
         public void TitleIntroShowsTheMainMenu()
         {
-            Commands.Start();
-            Commands.Run("wait 6");
-            Assert.Contains("Main Menu", Commands.Run("show"));
+            Play.Start();
+            Assert.DoesNotContain("Main Menu", Play.Run("show"));
+            Assert.Contains("Main Menu", Play.Run("wait 6", "show"));
         }
     }
 }
