@@ -126,14 +126,12 @@ public class PlayerController : MonoBehaviour
         if (!ControlsActive())
         {
             moveDirection = Vector3.zero;
-            UpdateAnimator();
             return;
         }
 
         HandleMovement();
         HandleAiming();
         HandleWeapons();
-        UpdateAnimator();
     }
 
     private void FixedUpdate()
@@ -289,15 +287,6 @@ public class PlayerController : MonoBehaviour
         weapon.transform.SetParent(weaponHand);
         weapon.transform.localPosition = Vector3.zero;
         weapon.transform.localRotation = Quaternion.identity;
-    }
-
-    private void UpdateAnimator()
-    {
-        // Local velocity over walking speed, so the blend lands near -1..1
-        Vector3 localVelocity = transform.InverseTransformDirection(moveDirection / moveSpeed);
-
-        playerAnim.SetFloat("Forward", localVelocity.z);
-        playerAnim.SetFloat("Right", localVelocity.x);
     }
 
     public void ToggleWeaponInRange(bool inRange, Weapon weapon)
