@@ -145,6 +145,10 @@ public class LevelExit : MonoBehaviour
         // Needs an object tagged LevelExit in the scene.
         Camera.main.GetComponent<CameraController>().target = GameObject.FindGameObjectWithTag("LevelExit").transform; //Focus on exit, just for effect
         Camera.main.GetComponent<CameraController>().LevelCompleteZoom();
+
+        // As for the helicopter, the zoom out brings up the level complete screen.
+        yield return Timing.WaitForSeconds(2f);
+        Camera.main.GetComponent<CameraController>().LevelCompleteZoomOut();
     }
 
     public void ShowExitAppearing(Vector3 finalEnemyPos)

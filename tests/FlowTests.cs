@@ -95,6 +95,9 @@ namespace Tests
             Play.Run("wait 1");
             Assert.All(Player.GetComponentsInChildren<Renderer>(true), r => Assert.False(r.enabled));
             Assert.Equal(exit.transform, Camera.main.GetComponent<CameraController>().target);
+            // Without max ego the level complete screen moves straight on to the next scene.
+            RunUntil(() => Scene == Scenes.End, 15f);
+            Assert.Equal(Scenes.End, Scene);
         }
 
         // With five upgrades owned (two of them through the calls their cards make), the offer can only hold the other three.
