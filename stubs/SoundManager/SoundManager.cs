@@ -10,7 +10,6 @@ public enum SoundDuckingSetting
 
 public class SoundConnection
 {
-    public string name;
     public AudioClip[] clips;
 }
 
@@ -57,7 +56,7 @@ public static class SoundManager
 
     public static SoundConnection CreateSoundConnection(string name, params AudioClip[] clips)
     {
-        return new SoundConnection { name = name, clips = clips };
+        return new SoundConnection { clips = clips };
     }
 
     // Nothing is heard here, so the new music takes over at once.

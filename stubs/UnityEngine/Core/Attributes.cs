@@ -50,7 +50,6 @@ namespace UnityEngine
 
     public enum Space
     {
-        World = 0,
         Self = 1
     }
 }

@@ -24,12 +24,6 @@ namespace UnityEngine
             set { gameObjectField.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObjectField.tag; }
-            set { gameObjectField.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return gameObjectField.CompareTag(tag);

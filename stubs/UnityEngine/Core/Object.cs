@@ -63,11 +63,6 @@ namespace UnityEngine
             return Cloner.Instantiate(original, null, true, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, default(Vector3), default(Quaternion));
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
         {
             return Cloner.Instantiate(original, parent, true, position, rotation);
@@ -83,11 +78,6 @@ namespace UnityEngine
             return (T)Instantiate((Object)original, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation, parent);
@@ -96,11 +86,6 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             Engine.QueueDestroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Engine.QueueDestroy(obj, t);
         }
 
         public static void DontDestroyOnLoad(Object target)

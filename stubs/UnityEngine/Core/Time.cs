@@ -10,11 +10,6 @@ namespace UnityEngine
             get { return 0.02f; }
         }
 
-        public static float fixedDeltaTime
-        {
-            get { return 0.02f; }
-        }
-
         public static float time
         {
             get { return (float)timeD; }

@@ -69,13 +69,11 @@ namespace UnityEngine
         public Vector3 right
         {
             get { return rotation * Vector3.right; }
-            set { rotation = FromTo(Vector3.right, value); }
         }
 
         public Transform parent
         {
             get { return parentField; }
-            set { SetParent(value, true); }
         }
 
         public int childCount

@@ -55,10 +55,6 @@ namespace UnityEngine
                 }
                 return new Vector3(To360(ex), To360(ey), To360(ez));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         private static float To360(double radians)

@@ -8,13 +8,10 @@ namespace UnityEngine
     public struct RaycastHit
     {
         internal Vector3 pointField, normalField;
-        internal float distanceField;
         internal Collider colliderField;
 
         public Vector3 point { get { return pointField; } }
         public Vector3 normal { get { return normalField; } }
-        public float distance { get { return distanceField; } }
-        public Collider collider { get { return colliderField; } }
 
         // The rigidbody's transform when the collider belongs to one, as in Unity.
         public Transform transform
@@ -79,7 +76,7 @@ namespace UnityEngine
                 {
                     best = t;
                     found = true;
-                    hitInfo = new RaycastHit { pointField = origin + d * t, normalField = n, distanceField = t, colliderField = c };
+                    hitInfo = new RaycastHit { pointField = origin + d * t, normalField = n, colliderField = c };
                 }
             }
             return found;

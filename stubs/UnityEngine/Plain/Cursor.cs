@@ -17,7 +17,6 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Confined = 2
     }
 }

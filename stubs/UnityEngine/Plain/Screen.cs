@@ -7,11 +7,11 @@ namespace UnityEngine
     {
         private static readonly Resolution[] modes =
         {
-            new Resolution(1280, 720, 60),
-            new Resolution(1366, 768, 60),
-            new Resolution(1600, 900, 60),
-            new Resolution(1920, 1080, 60),
-            new Resolution(2560, 1440, 60),
+            new Resolution(1280, 720),
+            new Resolution(1366, 768),
+            new Resolution(1600, 900),
+            new Resolution(1920, 1080),
+            new Resolution(2560, 1440),
         };
 
         public static Resolution[] resolutions => (Resolution[])modes.Clone();
@@ -44,13 +44,11 @@ namespace UnityEngine
     {
         public int width;
         public int height;
-        public int refreshRate;
 
-        public Resolution(int width, int height, int refreshRate)
+        public Resolution(int width, int height)
         {
             this.width = width;
             this.height = height;
-            this.refreshRate = refreshRate;
         }
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get => m_OnClick;
-            set => m_OnClick = value;
         }
     }
 }

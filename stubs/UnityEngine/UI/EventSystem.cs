@@ -42,8 +42,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject currentSelectedGameObject => m_CurrentSelected;
-
         // Sends OnDeselect to the old selection's handlers, then OnSelect to the new one's.
         public void SetSelectedGameObject(GameObject selected)
         {
@@ -110,7 +108,6 @@ namespace UnityEngine.EventSystems
         public List<Entry> triggers
         {
             get => m_Delegates;
-            set => m_Delegates = value;
         }
 
         public virtual void OnSelect(BaseEventData eventData) => Execute(EventTriggerType.Select, eventData);

@@ -20,20 +20,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged
         {
             get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
-        public float minValue
-        {
-            get => m_MinValue;
-            set
-            {
-                if (m_MinValue != value)
-                {
-                    m_MinValue = value;
-                    Set(m_Value);
-                }
-            }
         }
 
         public float maxValue

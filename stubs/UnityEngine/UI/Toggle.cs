@@ -17,7 +17,6 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged
         {
             get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
         }
 
         // A change raises onValueChanged.
