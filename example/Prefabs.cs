@@ -340,7 +340,8 @@ namespace Example
                 ec.elite = name == "Elite Soldier" ? EnemyController.eliteType.Soldier : EnemyController.eliteType.Ninja;
                 ec.Set("isElite", true, "randomlyDodges", name == "Elite Ninja", "fireRange", 14f, "fireForce", 10f);
                 if (ec.elite == EnemyController.eliteType.Soldier)
-                    ec.Set("holdingWeapon", true, "parachute", Mesh(Go("Parachute", e, V(0f, 4f, 0f), 0, null, false), "Parachute").gameObject);
+                    // Rocket falloff takes up to 3 off the blast's damage, so it must be above 3
+                    ec.Set("holdingWeapon", true, "projectileMeleeDamage", 4, "parachute", Mesh(Go("Parachute", e, V(0f, 4f, 0f), 0, null, false), "Parachute").gameObject);
                 else
                     ec.Set("eliteNinjaSpawnEffect", Get("Ninja Smoke"), "eliteNinjaSpawnSound", Clip("Ninja Appear"));
             }
@@ -411,6 +412,11 @@ namespace Example
                 spawner.Add<EnemyTileSpawner>().Set("spawnNumber", 1, "spawnMask", Mask(Floor));
                 Add(t);
             }
+            // The map's outer ring: a wall that nothing spawns on and nothing leaves the floor over
+            GameObject border = Go("Tile Border");
+            Box(border, V(10f, 10f, 10f), V(0f, 4f, 0f));
+            Mesh(border, "Wall");
+            Add(border);
         }
     }
 }

@@ -47,6 +47,8 @@ namespace Example
             WeaponCrateTileSpawner.spawnChance = 60;
             Scenes.Register();
             Host.LoadScene(Scenes.Title);
+            // The title's first frame, so a scene loaded next finds its GlobalManager started
+            Host.Frame();
             Done = false;
         }
 
@@ -97,7 +99,7 @@ namespace Example
                 case "axis": Host.SetAxis(name, value()); break;
                 case "key": Host.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); Frames(1); break;
                 case "click": Click(rest); break;
-                case "slide": Find<Slider>(name).value = value(); Frames(1); break;
+                case "slide": Slide(Find<Slider>(name), value()); break;
                 case "toggle": Toggle toggle = Find<Toggle>(rest); toggle.isOn = !toggle.isOn; Frames(1); break;
                 case "select": Select(rest, true); break;
                 case "deselect": Select(rest, false); break;
@@ -146,6 +148,23 @@ namespace Example
             Frames(1);
         }
 
+        // A whole-number slider moves one notch a frame, as a pad's left and right move it
+        static void Slide(Slider slider, float to)
+        {
+            if (!slider.wholeNumbers)
+            {
+                slider.value = to;
+                Frames(1);
+                return;
+            }
+            int target = (int)Math.Round(Mathf.Clamp(to, slider.minValue, slider.maxValue));
+            for (int notches = Math.Abs(target - (int)slider.value); notches > 0 && !Done; notches--)
+            {
+                slider.value += Math.Sign(target - slider.value);
+                Frames(1);
+            }
+        }
+
         // The EventSystem's select events, as when the pointer or a pad moves onto or off a control
         static void Select(string name, bool selecting)
         {
@@ -163,8 +182,8 @@ namespace Example
         /// <summary>
         /// Prints the screen: scene and music; the open panels (the active children holding
         /// children of the screen canvases, those at the root or on the main camera); the buttons,
-        /// sliders and toggles shown (* when not clickable); every active text; the enemies alive, the exit once it is
-        /// up, and the player.
+        /// sliders and toggles shown (* when not clickable); every active text; the enemies alive, the weapon crates
+        /// and loose weapons, the exit once it is up, and the player.
         /// </summary>
         public static void Show()
         {
@@ -187,6 +206,11 @@ namespace Example
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
             var enemies = GameObject.FindGameObjectsWithTag("Enemy").Where(e => !e.GetComponent<Health>().alreadyDead).Select(e => e.name.Replace("(Clone)", "") + At(e.transform));
             if (enemies.Any()) Console.WriteLine("enemies: " + string.Join(", ", enemies));
+            // Weapons to be had: the crates that hold one and those lying loose
+            var weapons = GameObject.FindGameObjectsWithTag("Destructible").Where(d => d.name.StartsWith("Weapon Crate")).Select(d => d.transform)
+                .Concat(Object.FindObjectsOfType<Weapon>().Where(w => w.transform.parent == null).Select(w => w.transform))
+                .Select(t => t.name.Replace("(Clone)", "") + At(t));
+            if (weapons.Any()) Console.WriteLine("weapons: " + string.Join(", ", weapons));
             GameObject exit = GameObject.FindGameObjectWithTag("LevelExit");
             if (exit != null && exit.transform.position.y > -10f) Console.WriteLine("exit" + At(exit.transform));
             GameObject player = GameObject.FindGameObjectWithTag("Player");

@@ -1,4 +1,4 @@
-// The scenes, built in code in place of the engine's scene files: 0 title, 1 level, 2 end, 3 showcase.
+// The scenes, built in code in place of the engine's scene files: 0 title, 1 and 2 levels, 3 end, 4 showcase.
 // Each builder makes plain objects with just the components, names, tags, layers and references the
 // scripts look up; the LevelManager comes first, as its Awake makes the GlobalManager.
 using System;
@@ -16,14 +16,15 @@ namespace Example
 {
     public static class Scenes
     {
-        public const int Title = 0, Level = 1, End = 2, Showcase = 3;
+        public const int Title = 0, Level = 1, NextLevel = 2, End = 3, Showcase = 4;
 
-        /// <summary>Registers the four builders with the host; call after Host.Reset.</summary>
+        /// <summary>Registers the builders with the host (both levels share one); call after Host.Reset.</summary>
         public static void Register()
         {
             Prefabs.Clear();
             Host.RegisterScene(Title, BuildTitle);
             Host.RegisterScene(Level, BuildLevel);
+            Host.RegisterScene(NextLevel, BuildLevel);
             Host.RegisterScene(End, BuildEnd);
             Host.RegisterScene(Showcase, BuildShowcase);
             // The project's layer collision matrix: projectiles (a shotgun's pellets) pass each other.
@@ -257,7 +258,7 @@ namespace Example
             Btn("Character Back", select, ui.Button_CharacterSelectClose);
         }
 
-        // ---- 1: level ----
+        // ---- 1 and 2: levels ----
         static void BuildLevel()
         {
             LevelManager lm = MakeLevelManager("Level Music");
@@ -275,15 +276,13 @@ namespace Example
 
             BuildCameraRig();
 
-            Go("Generator").Add<EleckTek.GeneratorBehaviour>().Set("MapWidth", 4, "MapHeight", 4,
+            // 10 x 10 tiles: a walled ring round the floor from 10 to 90; the player starts near a corner
+            Go("Generator").Add<EleckTek.GeneratorBehaviour>().Set("MapWidth", 10, "MapHeight", 10, "BorderTile", Prefabs.Get("Tile Border"),
                 "TilePrefabs", new[] { Prefabs.Get("Tile Plain"), Prefabs.Get("Tile Plain"), Prefabs.Get("Tile Ammo"), Prefabs.Get("Tile Weapon") });
-            // Walls round the 4 x 4 tiles (-5 to 35) stop shots and strays
-            foreach (Vector3 at in new[] { V(15f, 1f, -5.5f), V(15f, 1f, 35.5f), V(-5.5f, 1f, 15f), V(35.5f, 1f, 15f) })
-                Box(Go("Wall", null, at), at.x == 15f ? V(42f, 4f, 1f) : V(1f, 4f, 42f));
-            Go("Sun", null, V(15f, 40f, 15f)).Add<Light>().gameObject.Add<ScrollDirectionalLight>().Set("scrollSpeed", V(0.01f, 0f, 0.005f));
-            Mesh(Go("Water", null, V(15f, -3f, 15f)), "Water").gameObject.Add<ScrollTexture>().Set("scrollSpeed", new Vector2(0.001f, 0.002f));
+            Go("Sun", null, V(50f, 40f, 50f)).Add<Light>().gameObject.Add<ScrollDirectionalLight>().Set("scrollSpeed", V(0.01f, 0f, 0.005f));
+            Mesh(Go("Water", null, V(50f, -3f, 50f)), "Water").gameObject.Add<ScrollTexture>().Set("scrollSpeed", new Vector2(0.001f, 0.002f));
 
-            GameObject player = Go("Player", null, V(15f, 0f, 15f), PlayerLayer, "Player");
+            GameObject player = Go("Player", null, V(20f, 0f, 20f), PlayerLayer, "Player");
             Body(player).constraints = RigidbodyConstraints.FreezeRotation;
             CapsuleCollider capsule = player.Add<CapsuleCollider>();
             capsule.center = V(0f, 1f, 0f);
@@ -314,7 +313,7 @@ namespace Example
                 "ninjaSpawnParticles", Prefabs.Get("Ninja Smoke"), "ninjaSpawnSound", Clip("Ninja Vanish"));
         }
 
-        // ---- 2: end ----
+        // ---- 3: end ----
         static void BuildEnd()
         {
             SceneCamera();
@@ -325,7 +324,7 @@ namespace Example
             end.Add<AlphaEndScene>().Set("pressToContinuePrompt", Text("Press To Continue", canvas, "Press Fire to continue").gameObject, "waitTimeToKeyPrompt", 4f);
         }
 
-        // ---- 3: showcase ----
+        // ---- 4: showcase ----
         static void BuildShowcase()
         {
             SceneCamera();

@@ -8,10 +8,15 @@ using Xunit;
 namespace Tests
 {
     // Jobs 14-19: projectiles, enemy AI, elite waves, damage and death, pickups, ego and combo.
-    // Seed 3 gives a level with no enemies of its own, so only the ones placed here act.
     public class CombatTests
     {
         const int Seed = 3;
+
+        // A level whose tiles queue no enemies, so only the ones placed here act
+        static void ToQuietLevel()
+        {
+            Play.ToLevel("Soldier", Seed, () => EnemyTileSpawner.spawnChance = -1000);
+        }
 
         static Transform Spawn(string prefab, Vector3 at)
         {
@@ -45,7 +50,7 @@ namespace Tests
         [Fact]
         public void ProjectilesHitAndBlackHolesSwallowEnemies()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Health shot = Spawn("Grunt", new Vector3(15f, 0f, 25f)).GetComponent<Health>();
             Health pulled = Spawn("Grunt", new Vector3(25f, 0f, 25f)).GetComponent<Health>();
             Wait(1f);
@@ -72,7 +77,7 @@ namespace Tests
         [Fact]
         public void AcidGlobsBurstOverTheirTargetAndBurnThePlayer()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Health player = Player();
             Vector3 target = player.transform.position + new Vector3(2f, 0f, 0f);
             Rigidbody glob = Fire("Acid Glob", target + new Vector3(0f, 1f, -6f), new Vector3(0f, 0f, 12f));
@@ -88,7 +93,7 @@ namespace Tests
         [Fact]
         public void RocketBlastsFallOffWithDistance()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Vector3 impact = new Vector3(15f, 0f, 25f);
             Health[] grunts =
             {
@@ -98,7 +103,9 @@ namespace Tests
             };
             Wait(1f);
             int[] before = grunts.Select(g => g.currentHealth).ToArray();
-            Rigidbody rocket = Fire("Enemy Rocket", impact + new Vector3(0f, 1.5f, 0f), new Vector3(0f, -10f, 0f), 10);
+            // The elite soldier's rocket: falloff leaves at least 1 of its damage
+            int damage = Prefabs.Get("Elite Soldier").GetComponent<EnemyController>().Get<int>("projectileMeleeDamage");
+            Rigidbody rocket = Fire("Enemy Rocket", impact + new Vector3(0f, 1.5f, 0f), new Vector3(0f, -10f, 0f), damage);
             float radius = rocket.GetComponent<ProjectileBase>().Get<float>("explosionRadius");
             Wait(0.5f);
             // The spent rocket waits hidden where it burst
@@ -107,15 +114,16 @@ namespace Tests
             for (int i = 0; i < grunts.Length; i++)
             {
                 float dist = Vector3.Distance(at, grunts[i].transform.position);
-                int expected = dist > radius / 1.5f ? 10 - 3 : dist > radius / 2.5f ? 10 - 2 : 10;
+                int expected = dist > radius / 1.5f ? damage - 3 : dist > radius / 2.5f ? damage - 2 : damage;
                 Assert.Equal(expected, before[i] - grunts[i].currentHealth);
+                Assert.True(expected > 0);
             }
         }
 
         [Fact]
         public void EnemiesSpotChaseAndHurtThePlayer()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Health player = Player();
             EnemyController grunt = Spawn("Grunt", player.transform.position + new Vector3(0f, 0f, 8f)).GetComponent<EnemyController>();
             // A fresh enemy stays inert for a while after its drop-in
@@ -133,7 +141,7 @@ namespace Tests
         [Fact]
         public void ChargersStopWhereThePlayerStoodWhenTheChargeBegan()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Transform player = Player().transform;
             Rigidbody charger = Spawn("Charger", player.position + new Vector3(0f, 0f, 7f)).GetComponent<Rigidbody>();
             Vector3 target = player.position;
@@ -150,7 +158,7 @@ namespace Tests
         [Fact]
         public void RunnersFleeAndShootThePlayerInSight()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Health player = Player();
             Transform runner = Spawn("Runner", player.transform.position + new Vector3(0f, 0f, 6f));
             Wait(9f);
@@ -163,7 +171,7 @@ namespace Tests
         [Fact]
         public void EliteWavesDropInAtTheirTime()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             LevelManager level = Object.FindObjectOfType<LevelManager>();
             // The scene's wave comes 40 s in; brought forward to keep the test short
             level.Set("eliteWaveSpawnTimes", new[] { 3f });
@@ -185,7 +193,7 @@ namespace Tests
         [Fact]
         public void KilledEnemiesBurstIntoGibsDecalsAndDrops()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Health mother = Spawn("Slug Mother", new Vector3(15f, 0f, 25f)).GetComponent<Health>();
             Wait(1f);
             int count = GlobalManager.instance.levelEnemyCount;
@@ -204,7 +212,7 @@ namespace Tests
         [Fact]
         public void BurningBarrelsExplodeWithDamageFallingOffByDistance()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Vector3 at = new Vector3(15f, 0f, 25f);
             Health barrel = Spawn("Barrel", at + new Vector3(0f, 0.8f, 0f)).GetComponent<Health>();
             Health[] grunts =
@@ -233,7 +241,7 @@ namespace Tests
         [Fact]
         public void PickupsAreDrawnInAndCollectedWithAPopup()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Transform player = Player().transform;
             int plasma = GlobalManager.instance.ammoPlasma;
             Transform ammo = Spawn("Plasma Ammo", player.position + new Vector3(-4f, 0.5f, 0f));
@@ -251,7 +259,7 @@ namespace Tests
         [Fact]
         public void EgoOrbsLeftLyingExpire()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Pickup_Ego orb = Spawn("Ego Orb", new Vector3(15f, 0.5f, 28f)).GetComponent<Pickup_Ego>();
             orb.SpawnEgo(5);
             float life = orb.Get<float>("expirationTimer");
@@ -265,7 +273,7 @@ namespace Tests
         [Fact]
         public void HealthPacksNeverHealPastTheMaximum()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             Health player = Player();
             player.currentHealth = player.startingHealth - 2;
             Spawn("Health Pack", player.transform.position + new Vector3(0f, 0.5f, 0f));
@@ -290,7 +298,7 @@ namespace Tests
         [Fact]
         public void EgoDrainsAndCripplesThePlayerWhenGone()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             GlobalManager gm = GlobalManager.instance;
             Transform player = Player().transform;
             float ego = gm.currentEgo;
@@ -314,7 +322,7 @@ namespace Tests
         [Fact]
         public void EgoRanksUpAtTheMaximumAndLocksUntilTheNextLevel()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             GlobalManager gm = GlobalManager.instance;
             int rank = gm.currentPlayerLevel;
             gm.currentEgo = gm.egoToNextLevel - 3;
@@ -341,7 +349,7 @@ namespace Tests
         [Fact]
         public void CombosStartOnRepeatedKillsAndEndAfterTheComboTimer()
         {
-            Play.ToLevel("Soldier", Seed);
+            ToQuietLevel();
             GlobalManager gm = GlobalManager.instance;
             float comboTime = gm.comboTimer;
             Health[] grunts = Enumerable.Range(0, 4).Select(i => Spawn("Grunt", new Vector3(5f + 4f * i, 0f, 28f)).GetComponent<Health>()).ToArray();

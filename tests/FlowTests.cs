@@ -15,9 +15,12 @@ namespace Tests
         static UIManager Ui { get { return Camera.main.GetComponent<UIManager>(); } }
         static int Scene { get { return SceneManager.GetActiveScene().buildIndex; } }
 
-        // Kills every live enemy through its Health, as a lethal shot would; returns where the last one fell.
+        // Brings in the queued enemies (every tile spawner reaches the map's middle), then kills every
+        // live enemy through its Health, as a lethal shot would; returns where the last one fell.
         static Vector3 KillAllEnemies()
         {
+            Player.transform.position = new Vector3(50f, 0f, 50f);
+            Play.Run("wait 0.1");
             Vector3 last = Vector3.zero;
             foreach (GameObject e in GameObject.FindGameObjectsWithTag("Enemy"))
             {
@@ -48,7 +51,7 @@ namespace Tests
 
         // Max ego is reached first, so the level-complete screen offers upgrades rather than moving straight on.
         [Fact]
-        public void LevelExitOffersAnUpgradeAndLeadsToTheNextScene()
+        public void LevelExitOffersAnUpgradeAndLeadsToTheNextLevel()
         {
             Play.ToLevel();
             Gm.IncrementEgo(Gm.egoToNextLevel);
@@ -77,6 +80,15 @@ namespace Tests
             Play.Run("click " + chosen.name);
             Assert.True(chosen.CheckIfPurchased());
             Play.Run("wait 2");
+            Assert.Equal(Scenes.NextLevel, Scene);
+
+            // The upgrade carries over; clearing the second level leads to the end scene
+            RunUntil(() => !Gm.gameplayFrozen, 15f);
+            Assert.True(Ui.Get<UpgradeObject[]>("allUpgradeButtons").Single(u => u.upgrade == chosen.upgrade).CheckIfPurchased());
+            KillAllEnemies();
+            Play.Run("wait 3");
+            Player.transform.position = GameObject.FindGameObjectWithTag("LevelExit").transform.position;
+            RunUntil(() => Scene == Scenes.End, 20f);
             Assert.Equal(Scenes.End, Scene);
         }
 
@@ -96,8 +108,8 @@ namespace Tests
             Assert.All(Player.GetComponentsInChildren<Renderer>(true), r => Assert.False(r.enabled));
             Assert.Equal(exit.transform, Camera.main.GetComponent<CameraController>().target);
             // Without max ego the level complete screen moves straight on to the next scene.
-            RunUntil(() => Scene == Scenes.End, 15f);
-            Assert.Equal(Scenes.End, Scene);
+            RunUntil(() => Scene == Scenes.NextLevel, 15f);
+            Assert.Equal(Scenes.NextLevel, Scene);
         }
 
         // With five upgrades owned (two of them through the calls their cards make), the offer can only hold the other three.

@@ -87,9 +87,10 @@ namespace Tests
         {
             Play.Start(Seed);
             OpenOptions("Graphics");
-            int quality = GlobalManager.instance.qualityLevel + 1;
-            int resolution = GlobalManager.instance.resolutionSelected - 1;
-            Play.Run("slide Quality " + (GlobalManager.instance.qualityLevelSlider + 1), "slide Resolution " + resolution, "toggle Fullscreen", "toggle Screen Shake");
+            // Several notches at once: the slider moves a notch a frame, each one a level
+            int quality = QualitySettings.names.Length - 1;
+            int resolution = 0;
+            Play.Run("slide Quality " + quality, "slide Resolution " + resolution, "toggle Fullscreen", "toggle Screen Shake");
             Resolution mode = UnityEngine.Screen.resolutions[resolution];
             Assert.Contains("Quality Name: " + QualitySettings.names[quality], Show());
             Assert.Contains("Resolution Name: " + mode.width + " x " + mode.height, Show());
@@ -249,7 +250,7 @@ namespace Tests
         public void EndScenePromptLeadsBackToTheTitle()
         {
             Play.Start(Seed);
-            Play.Run("scene 2", "wait 1");
+            Play.Run("scene 3", "wait 1");
             Assert.DoesNotContain("Press To Continue", Show());
             // Fire before the prompt is ignored
             Play.Run("press Fire", "wait 2");
@@ -266,7 +267,8 @@ namespace Tests
         public void ShowcaseAndDebugScreenshots()
         {
             Play.Start(Seed);
-            Play.Run("scene 3", "wait 0.2");
+            // Opened alone, as the editor would
+            Assert.DoesNotContain("Exception", Play.Run("scene 4", "wait 0.2"));
             Assert.True(Object.FindObjectOfType<PigeonCoopToolkit.Effects.Trails.SmoothTrail>().Emit);
             Assert.True(GameObject.Find("Blast A").GetComponent<ParticleSystem>().isPlaying);
             Play.Run("wait 0.1");

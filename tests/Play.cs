@@ -25,9 +25,10 @@ namespace Tests
         }
 
         // From the title to a level whose countdown has ended: play is unfrozen.
-        public static void ToLevel(string character = "Soldier", int seed = 1)
+        public static void ToLevel(string character = "Soldier", int seed = 1, Action before = null)
         {
             Start(seed);
+            if (before != null) before();
             Run("wait 6", "click Play", "wait 1", "click " + character, "wait 2");
             for (int i = 0; i < 600 && GlobalManager.instance.gameplayFrozen; i++) Host.Frame();
         }

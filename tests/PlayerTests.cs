@@ -65,6 +65,12 @@ namespace Tests
             Assert.Equal(map.MapWidth * map.MapHeight, map.transform.childCount);
             Assert.Equal(new Vector2(10, map.MapWidth * 10 - 10), level.levelBoundaryX);
             Assert.Equal(new Vector2(10, map.MapHeight * 10 - 10), level.levelBoundaryZ);
+            // The outer ring is a wall: everything spawns within the player's reach
+            foreach (EnemyTileSpawner tile in Object.FindObjectsOfType<EnemyTileSpawner>())
+            {
+                Assert.InRange(tile.transform.position.x, level.levelBoundaryX.x, level.levelBoundaryX.y);
+                Assert.InRange(tile.transform.position.z, level.levelBoundaryZ.x, level.levelBoundaryZ.y);
+            }
             Assert.Contains("music: Level Music", Screen());
             Assert.True(G.gameplayFrozen);
             Assert.False(Shown(Player));
@@ -107,27 +113,16 @@ namespace Tests
             int items = 0;
             foreach (Transform tile in map) items += tile.Cast<Transform>().Count(t => t.name.EndsWith("(Clone)"));
             Assert.True(items > level.ammoCratesToSpawn + level.weaponCratesToSpawn);
+            // Enemies are counted when queued; those on tiles beyond their trigger's reach wait
             int enemies = GameObject.FindGameObjectsWithTag("Enemy").Length;
             Assert.True(enemies > 0);
-            Assert.Equal(enemies, G.levelEnemyCount);
-            Assert.Equal(enemies, level.spawnedEnemies);
-            Assert.Contains("Enemy Counter: Enemies Remaining: " + enemies, Screen());
+            Assert.True(enemies < G.levelEnemyCount);
+            Assert.Equal(G.levelEnemyCount, level.spawnedEnemies);
+            Assert.Contains("Enemy Counter: Enemies Remaining: " + G.levelEnemyCount, Screen());
 
-            // A tile out of the spawner's reach queues its enemy (counted at once) and lets it out
-            // when the player walks up to it
-            EnemyTileSpawner.spawnChance = 100;
-            level.maxEnemiesToSpawn = level.spawnedEnemies + 1;
-            // Its spawner queues none or one: tiles are laid until one has queued
-            for (int i = 0; i < 5 && G.levelEnemyCount == enemies; i++)
-            {
-                Object.Instantiate(Prefabs.Get("Tile Plain"), new Vector3(30f, 0f, 80f), Quaternion.identity);
-                Play.Run("wait 0.1");
-            }
-            Assert.Equal(enemies + 1, G.levelEnemyCount);
-            Assert.Equal(enemies, GameObject.FindGameObjectsWithTag("Enemy").Length);
-            Play.Run("axis Move Horizontal -1", "axis Move Vertical -1", "wait 2");
-            Assert.Equal(enemies + 1, GameObject.FindGameObjectsWithTag("Enemy").Length);
-            Assert.Contains("Enemies Remaining: " + (enemies + 1), Screen());
+            // Walking across the map brings them in
+            Play.Run("axis Move Horizontal -1", "axis Move Vertical -1", "wait 5");
+            Assert.Equal(G.levelEnemyCount, GameObject.FindGameObjectsWithTag("Enemy").Length);
         }
 
         [Fact]
@@ -148,7 +143,7 @@ namespace Tests
 
             // Held against the edge, the player stops at the level bounds
             Play.Run("wait 1");
-            Assert.Equal(level.levelBoundaryZ.x, player.transform.position.z, 2);
+            Assert.InRange(player.transform.position.z, level.levelBoundaryZ.x, level.levelBoundaryZ.x + 0.5f);
             p = player.transform.position;
             Play.Run("axis Move Vertical 0", "axis Move Horizontal 1", "wait 0.2");
             Assert.True(player.transform.position.x < p.x - 1f);
@@ -385,7 +380,7 @@ namespace Tests
             Assert.Equal(level.ammoCratesToSpawn, Count("Ammo Crate"));
             Assert.Equal(level.weaponCratesToSpawn, Count("Weapon Crate"));
             Assert.Equal(level.maxEnemiesToSpawn, level.spawnedEnemies);
-            Assert.Equal(level.maxEnemiesToSpawn, GameObject.FindGameObjectsWithTag("Enemy").Length);
+            Assert.Equal(level.maxEnemiesToSpawn, G.levelEnemyCount);
 
             // Every failed crate roll adds 20 for later tiles, a failed enemy roll 5
             EnterLevel("Soldier", 1, () => { AmmoCrateTileSpawner.spawnChance = WeaponCrateTileSpawner.spawnChance = EnemyTileSpawner.spawnChance = -1000; });

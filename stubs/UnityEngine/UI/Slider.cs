@@ -22,6 +22,11 @@ namespace UnityEngine.UI
             get => m_OnValueChanged;
         }
 
+        public float minValue
+        {
+            get => m_MinValue;
+        }
+
         public float maxValue
         {
             get => m_MaxValue;
