@@ -206,8 +206,8 @@ namespace Example
                 if (text.enabled && !string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
             var enemies = GameObject.FindGameObjectsWithTag("Enemy").Where(e => !e.GetComponent<Health>().alreadyDead).Select(e => e.name.Replace("(Clone)", "") + At(e.transform));
             if (enemies.Any()) Console.WriteLine("enemies: " + string.Join(", ", enemies));
-            // Weapons to be had: the crates that hold one and those lying loose
-            var weapons = GameObject.FindGameObjectsWithTag("Destructible").Where(d => d.name.StartsWith("Weapon Crate")).Select(d => d.transform)
+            // Weapons to be had: the unbroken crates that hold one and those lying loose
+            var weapons = GameObject.FindGameObjectsWithTag("Destructible").Where(d => d.name.StartsWith("Weapon Crate") && !d.GetComponent<Health>().alreadyDead).Select(d => d.transform)
                 .Concat(Object.FindObjectsOfType<Weapon>().Where(w => w.transform.parent == null).Select(w => w.transform))
                 .Select(t => t.name.Replace("(Clone)", "") + At(t));
             if (weapons.Any()) Console.WriteLine("weapons: " + string.Join(", ", weapons));
