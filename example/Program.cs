@@ -40,15 +40,25 @@ namespace Example
         /// <summary>A fresh run of the game: Host.Reset, the scene builders, scene 0.</summary>
         public static void Start(int seed = 1)
         {
+            Open(seed, Scenes.Title);
+            startSeed = seed;
+            titleUntouched = true;
+        }
+
+        // The seed of this run, and true until its first command: `scene N` then opens scene N
+        // alone, as the editor does, so nothing of the title reaches it
+        static int startSeed;
+        static bool titleUntouched;
+
+        static void Open(int seed, int scene)
+        {
             Host.Reset(seed);
             // A new run of the player also starts the scripts' static spawn odds afresh
             EnemyTileSpawner.spawnChance = 30;
             AmmoCrateTileSpawner.spawnChance = 60;
             WeaponCrateTileSpawner.spawnChance = 60;
             Scenes.Register();
-            Host.LoadScene(Scenes.Title);
-            // The title's first frame, so a scene loaded next finds its GlobalManager started
-            Host.Frame();
+            Host.LoadScene(scene);
             Done = false;
         }
 
@@ -83,6 +93,8 @@ namespace Example
         static void Execute(string line)
         {
             if (line.Length == 0 || line.StartsWith("#")) return;
+            bool first = titleUntouched;
+            titleUntouched = false;
             int space = line.IndexOf(' ');
             string verb = space < 0 ? line : line.Substring(0, space);
             string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
@@ -103,7 +115,7 @@ namespace Example
                 case "toggle": Toggle toggle = Find<Toggle>(rest); toggle.isOn = !toggle.isOn; Frames(1); break;
                 case "select": Select(rest, true); break;
                 case "deselect": Select(rest, false); break;
-                case "scene": Host.LoadScene(int.Parse(rest)); break;
+                case "scene": if (first) Open(startSeed, int.Parse(rest)); else Host.LoadScene(int.Parse(rest)); break;
                 case "show": Show(); break;
                 case "quit": Done = true; break;
                 case "help": Console.WriteLine(Help); break;

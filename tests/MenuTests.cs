@@ -267,8 +267,8 @@ namespace Tests
         public void ShowcaseAndDebugScreenshots()
         {
             Play.Start(Seed);
-            // Opened alone, as the editor would
-            Assert.DoesNotContain("Exception", Play.Run("scene 4", "wait 0.2"));
+            // Opened alone, as the editor would: nothing of the title reaches it
+            Assert.DoesNotContain("Exception", Play.Run("scene 4", "wait 2"));
             Assert.True(Object.FindObjectOfType<PigeonCoopToolkit.Effects.Trails.SmoothTrail>().Emit);
             Assert.True(GameObject.Find("Blast A").GetComponent<ParticleSystem>().isPlaying);
             Play.Run("wait 0.1");
