@@ -120,6 +120,7 @@ public class AcidPool : MonoBehaviour
     private IEnumerator<float> DelayInflictDamage()
     {
         yield return Timing.WaitForSeconds(damageInflictDelay);
-        canInflictDamage = true;
+        // Stays off once the pool has begun to shrink away.
+        canInflictDamage = poolActive;
     }
 }

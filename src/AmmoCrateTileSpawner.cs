@@ -66,6 +66,8 @@ public class AmmoCrateTileSpawner : MonoBehaviour
                         }
                     }
 
+                    // A second frame passes here, so it is counted too.
+                    safeTimer -= Time.deltaTime;
                     yield return 0f;
                 }
 

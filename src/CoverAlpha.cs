@@ -24,8 +24,7 @@ public class CoverAlpha : MonoBehaviour
         if(other.CompareTag("Player"))
         {
             LeanTween.cancel(gameObject);
-            // The fade starts from the music pitch value rather than the starting alpha.
-            LeanTween.value(gameObject, UpdateAlpha, SoundManager.GetPitchMusic(), 0f, 0.5f).setEase(LeanTweenType.easeInQuad);
+            LeanTween.value(gameObject, UpdateAlpha, startingColor.a, 0f, 0.5f).setEase(LeanTweenType.easeInQuad);
         }
     }
 

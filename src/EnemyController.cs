@@ -440,12 +440,17 @@ public class EnemyController : MonoBehaviour
             if (hasRandomPoint)
             {
 
+                // A body left standing has had no physics step toward a new point yet, so its
+                // zero velocity does not count as blocked.
+                bool wasMoving = moveDir != Vector3.zero;
                 moveDir = (wanderPoint - transform.position).normalized * currentSpeed;
                 
                 // Also treats a near-stopped body as arrived, so an enemy blocked by a wall picks
                 // a new point instead of pushing forever.
-                if (transform.IsInRange(wanderPoint, 0.7f) || enemyRB.velocity.magnitude < 0.1f)
+                if (transform.IsInRange(wanderPoint, 0.7f) || (wasMoving && enemyRB.velocity.magnitude < 0.1f))
                 {
+                    // Waits at the point for the next one rather than walking on.
+                    moveDir = Vector3.zero;
                     hasRandomPoint = false;
                     Timing.RunCoroutine(ArrivedAtPoint());
                 }

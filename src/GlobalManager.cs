@@ -249,8 +249,8 @@ public class GlobalManager : MonoBehaviour
     public void UpdateMaxAmmoUpgrade()
     {
         upgrade_IncreaseMaxAmmo = true;
-        ammoMaxPlasma += 0 * ammoMaxPlasma;
-        ammoMaxGunPowder += 0 * ammoMaxGunPowder;
+        ammoMaxPlasma += (int)(0.5f * ammoMaxPlasma);
+        ammoMaxGunPowder += (int)(0.5f * ammoMaxGunPowder);
         Camera.main.GetComponent<UIManager>().UpdatePlasmaAmmoCounter();
         Camera.main.GetComponent<UIManager>().UpdateGunPowderAmmoCounter();
         Camera.main.GetComponent<UIManager>().UpdateDarkMatterAmmoCounter();
@@ -479,6 +479,9 @@ public class GlobalManager : MonoBehaviour
         ammoPlasma = 100;
         ammoGunPowder = 150;
         ammoDarkMatter = 25;
+        // The max ammo upgrade raised these, so a new run starts from the field values again.
+        ammoMaxPlasma = 200;
+        ammoMaxGunPowder = 250;
         if (Camera.main.GetComponent<UIManager>())
         {
             Camera.main.GetComponent<UIManager>().UpdatePlasmaAmmoCounter();

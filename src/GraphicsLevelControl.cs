@@ -41,15 +41,15 @@ public class GraphicsLevelControl : MonoBehaviour
             }
 
 
-            // The temp level moves one step per call whatever the size of the change, so each
-            // slider step must match one quality level.
+            // The temp level moves by as many steps as the slider did, so a click on the track
+            // that jumps several quality levels is followed exactly.
             if (mainSlider.value > currentScrollbarValue)
             {
-                GlobalManager.instance.tempQualityLevel++;
+                GlobalManager.instance.tempQualityLevel += (int)(mainSlider.value - currentScrollbarValue);
             }
             if (mainSlider.value < currentScrollbarValue)
             {
-                GlobalManager.instance.tempQualityLevel--;
+                GlobalManager.instance.tempQualityLevel -= (int)(currentScrollbarValue - mainSlider.value);
             }
             currentScrollbarValue = mainSlider.value;
             GlobalManager.instance.tempQualityLevelSlider = mainSlider.value;

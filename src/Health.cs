@@ -110,7 +110,7 @@ public class Health : MonoBehaviour
             enemies[i].GetComponent<EnemyController>().PlayerDied();
         }
 
-        StartCoroutine(CallDeath());
+        Timing.RunCoroutine(CallDeath());
     }
 
     public void InstantDeath()
@@ -285,7 +285,7 @@ public class Health : MonoBehaviour
                 // Each ammo type used by either weapon that is below 35% adds 20, once per type. A
                 // drop with spawnChance 10 and low plasma and gun powder rolls at 50%.
                 PlayerController playC = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
-                if (playC.firstWeapon.ammoTypeInt == 0 || (playC.secondWeapon && playC.secondWeapon.ammoTypeInt == 0)) //Plasma
+                if ((playC.firstWeapon && playC.firstWeapon.ammoTypeInt == 0) || (playC.secondWeapon && playC.secondWeapon.ammoTypeInt == 0)) //Plasma
                 {
                     // Float casts avoid integer division, so 30 of 100 gives 30.
                     float currentPlasmaAmount = ((float)GlobalManager.instance.ammoPlasma / (float)GlobalManager.instance.ammoMaxPlasma) * 100f;
@@ -295,7 +295,7 @@ public class Health : MonoBehaviour
                     }
                 }
 
-                if (playC.firstWeapon.ammoTypeInt == 1 || (playC.secondWeapon && playC.secondWeapon.ammoTypeInt == 1)) //Gun powder
+                if ((playC.firstWeapon && playC.firstWeapon.ammoTypeInt == 1) || (playC.secondWeapon && playC.secondWeapon.ammoTypeInt == 1)) //Gun powder
                 {
                     float currentGunPowderAmount = ((float)GlobalManager.instance.ammoGunPowder / (float)GlobalManager.instance.ammoMaxGunPowder) * 100f;
                     if (currentGunPowderAmount < 35f)
@@ -304,7 +304,7 @@ public class Health : MonoBehaviour
                     }
                 }
 
-                if (playC.firstWeapon.ammoTypeInt == 2 || (playC.secondWeapon && playC.secondWeapon.ammoTypeInt == 2)) //Dark Matter
+                if ((playC.firstWeapon && playC.firstWeapon.ammoTypeInt == 2) || (playC.secondWeapon && playC.secondWeapon.ammoTypeInt == 2)) //Dark Matter
                 {
                     float currentDarkMatterAmount = ((float)GlobalManager.instance.ammoDarkMatter / (float)GlobalManager.instance.ammoMaxDarkMatter) * 100f;
                     if (currentDarkMatterAmount < 35f)
@@ -322,8 +322,8 @@ public class Health : MonoBehaviour
 
                 if (spawned.GetComponent<EgoSpawner>())
                 {
-                    // The ego amount comes from the dying enemy.
-                    spawned.GetComponent<EgoSpawner>().SpawnEgo(enemyC.egoToGrant);
+                    // The ego amount comes from the dying enemy; a breakable has none to give.
+                    spawned.GetComponent<EgoSpawner>().SpawnEgo(enemyC ? enemyC.egoToGrant : 0);
                 }
 
                 if (spawned.GetComponent<AmmoSpawner>())

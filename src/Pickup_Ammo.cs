@@ -18,6 +18,7 @@ public class Pickup_Ammo : Pickup_Base
 	Rigidbody rb;
 
 	[SerializeField] float attractSpeed = 1f;
+	float startingAttractSpeed;
 
 	public enum ammoType { Plasma, GunPowder, DarkMatter };
 	public ammoType ammo;
@@ -27,6 +28,7 @@ public class Pickup_Ammo : Pickup_Base
   	void Awake()
 	{
 		rb = GetComponent<Rigidbody>();
+		startingAttractSpeed = attractSpeed;
 	}
 
 	void FixedUpdate()
@@ -142,6 +144,7 @@ public class Pickup_Ammo : Pickup_Base
 		// Pooled objects are reused, so the flags and motion are reset here for the next spawn.
 		collected = false;
 		moveToPlayer = false;
+		attractSpeed = startingAttractSpeed;
 		rb.angularVelocity = Vector3.zero;
 		rb.velocity = Vector3.zero;
 	}

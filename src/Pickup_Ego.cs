@@ -22,12 +22,14 @@ public class Pickup_Ego : Pickup_Base
 	ParticleSystem egoParticles;
 	int egoExp = 1;
 	[SerializeField] float attractSpeed = 1f;
+	float startingAttractSpeed;
 
 	Rigidbody rb;
 
 	void Awake()
 	{
 		rb = GetComponent<Rigidbody>();
+		startingAttractSpeed = attractSpeed;
 		egoParticles = GetComponent<ParticleSystem>();
 	}
 
@@ -89,6 +91,7 @@ public class Pickup_Ego : Pickup_Base
 		collected = false;
 		timerRunning = false;
 		moveToPlayer = false;
+		attractSpeed = startingAttractSpeed;
 		rb.angularVelocity = Vector3.zero;
 		rb.velocity = Vector3.zero;
 	}

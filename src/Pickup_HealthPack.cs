@@ -19,10 +19,12 @@ public class Pickup_HealthPack : Pickup_Base
 	Rigidbody rb;
 
 	[SerializeField] float attractSpeed = 1f;
+	float startingAttractSpeed;
 
 	void Awake()
 	{
 		rb = GetComponent<Rigidbody>();
+		startingAttractSpeed = attractSpeed;
 	}
 
 	void FixedUpdate()
@@ -82,6 +84,7 @@ public class Pickup_HealthPack : Pickup_Base
 	{
 		collected = false;
 		moveToPlayer = false;
+		attractSpeed = startingAttractSpeed;
 		rb.angularVelocity = Vector3.zero;
 		rb.velocity = Vector3.zero;
 		// Particles are stopped on disable and restarted in OnEnable, so a reused pack starts its

@@ -82,23 +82,27 @@ public class RandomTileSpawner : MonoBehaviour {
                         return;
                     }
 
-                    // Destructibles are raised by their collider's half height so they rest on the
-                    // tile; other items are raised a fixed 0.5.
+                    // Destructibles are raised by their collider's half height once spawned (a
+                    // prefab's collider has empty bounds), so they rest on the tile; other items
+                    // are raised a fixed 0.5.
                     if (spawnTile[i].spawnObject.CompareTag("Destructible")) {
-                        spawnPosition.y += spawnTile[i].spawnObject.GetComponent<Collider>().bounds.extents.y + spawnOffsetY;
+                        spawnPosition.y += spawnOffsetY;
                     } else {
                         spawnPosition.y += 0.5f + spawnOffsetY;
                     }
 
-                    // Once the level quota for this crate kind is met, the return ends spawning
-                    // for the whole tile, including later entries.
+                    // Once the level quota for this crate kind is met, the break skips this entry;
+                    // later entries on the tile still spawn.
                     if (spawnTile[i].isAmmoCrate && level.spawnedAmmoCrates >= level.ammoCratesToSpawn) {
                         return;
                     } else if (spawnTile[i].isWeaponCrate && level.spawnedWeaponCrates >= level.weaponCratesToSpawn) {
                         return;
                     }
 
-                    Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform);
+                    GameObject spawnedItem = Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform) as GameObject;
+                    if (spawnedItem.CompareTag("Destructible")) {
+                        spawnedItem.transform.position += Vector3.up * spawnedItem.GetComponent<Collider>().bounds.extents.y;
+                    }
 
                     if (spawnTile[i].isAmmoCrate && level.spawnedAmmoCrates < level.ammoCratesToSpawn) {
                         level.spawnedAmmoCrates++;
@@ -140,20 +144,27 @@ public class RandomTileSpawner : MonoBehaviour {
                 spawnPosition -= Vector3.right * previousItemsSpawnSeperation;
             }
 
+            GameObject crate = null;
             for (int i = 0; i < spawnTile.Length; i++) {  
                 if(spawnTile[i].isAmmoCrate && level.spawnedAmmoCrates < level.ammoCratesToSpawn && !spawnedAmmoCrate && !spawnedWeaponCrate) {
-                    Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform);
+                    crate = Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform) as GameObject;
                     level.spawnedAmmoCrates++;
                     spawnedAmmoCrate = true;
                     Debug.Log("Spawning last minute ammo crate!");
                     previousItemsSpawnSeperation = spawnTile[i].spawnSeperation;
                 } else if(spawnTile[i].isWeaponCrate && level.spawnedWeaponCrates < level.weaponCratesToSpawn && !spawnedWeaponCrate && !spawnedAmmoCrate) {
-                    Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform);
+                    crate = Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform) as GameObject;
                     level.spawnedWeaponCrates++;
                     spawnedWeaponCrate = true;
                     Debug.Log("Spawning last minute weapon crate!");
                     previousItemsSpawnSeperation = spawnTile[i].spawnSeperation;
                 }
+            }
+
+            // Raised by its collider's half height, as the spawn loop raises a crate, so it rests
+            // on the tile.
+            if (crate) {
+                crate.transform.position += Vector3.up * (crate.GetComponent<Collider>().bounds.extents.y + spawnOffsetY);
             }
         }
     }

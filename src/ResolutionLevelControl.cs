@@ -44,14 +44,15 @@ public class ResolutionLevelControl : MonoBehaviour
             }
 
 
-            // Moves the temp index one entry per call, so each slider step is one resolution.
+            // Moves the temp index by as many entries as the slider moved, so a jump of several
+            // steps lands on the matching resolution.
             if (mainSlider.value > currentSliderValue)
             {
-                GlobalManager.instance.tempResolutionSelected++;
+                GlobalManager.instance.tempResolutionSelected += (int)(mainSlider.value - currentSliderValue);
             }
             if (mainSlider.value < currentSliderValue)
             {
-                GlobalManager.instance.tempResolutionSelected--;
+                GlobalManager.instance.tempResolutionSelected -= (int)(currentSliderValue - mainSlider.value);
             }
             currentSliderValue = mainSlider.value;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 [RequireComponent(typeof(Renderer))]
 public class ScrollTexture : MonoBehaviour {
     [SerializeField] private Vector2 scrollSpeed;
-    [SerializeField] private string textureName = "_MainTexture";
+    [SerializeField] private string textureName = "_MainTex";
     private Vector2 offset;
     private Renderer texRenderer;
 

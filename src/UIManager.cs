@@ -1736,6 +1736,9 @@ public class UIManager : MonoBehaviour
 
         yield return Timing.WaitForSeconds(0.2f);
 
+        // A combo started during the hide tween keeps its count and panel.
+        if (GlobalManager.instance.comboCounterActive) yield break;
+
         // The combo count is zeroed only after the hide tween.
         GlobalManager.instance.currentComboCount = 0;
 

@@ -235,8 +235,7 @@ public class Weapon : MonoBehaviour
                 if (HasCurrentAmmoType())
                 {
                     camController.CameraShake(camShakeStrength, camShakeLength);
-                    // Ammo is checked once here, and each of the three burst shots takes its own
-                    // cost, so the pool can drop below zero mid-burst.
+                    // Each of the three burst shots checks and takes its own cost.
                     Timing.RunCoroutine(FireAssaultRifle());
                 }
             }
@@ -286,6 +285,8 @@ public class Weapon : MonoBehaviour
         // cooldown when fireDelay is shorter than that.
         for (int i = 0; i < 3; i++)
         {
+            // The burst ends early when the pool runs dry, so it never goes below zero.
+            if (!HasCurrentAmmoType()) yield break;
             IncrementAmmoCount();
 
             Vector3 newRot = player.fireRefernece.eulerAngles;

@@ -61,6 +61,8 @@ public class WeaponCrateTileSpawner : MonoBehaviour
                         }
                     }
 
+                    // A second frame passes here, so it is counted too.
+                    safeTimer -= Time.deltaTime;
                     yield return 0f;
                 }
 

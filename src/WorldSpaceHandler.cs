@@ -32,8 +32,9 @@ public class WorldSpaceHandler : MonoBehaviour
         rectForm.localScale = Vector3.zero;
         group.alpha = 1f;
         textMesh.text = textToShow;
-        // Points the canvas straight up so the text lies flat for the overhead camera.
-        transform.forward = Vector3.up;
+        // Points the canvas straight down, the way the overhead camera looks, so the text lies
+        // flat and faces it.
+        transform.forward = Vector3.down;
         canvas.worldCamera = Camera.main;
         Timing.RunCoroutine(Animation());
     }

@@ -103,6 +103,8 @@ namespace Tests
             };
             Wait(1f);
             int[] before = grunts.Select(g => g.currentHealth).ToArray();
+            // Where they stood when the blast came, before it moves them
+            Vector3[] stood = grunts.Select(g => g.transform.position).ToArray();
             // The elite soldier's rocket: falloff leaves at least 1 of its damage
             int damage = Prefabs.Get("Elite Soldier").GetComponent<EnemyController>().Get<int>("projectileMeleeDamage");
             Rigidbody rocket = Fire("Enemy Rocket", impact + new Vector3(0f, 1.5f, 0f), new Vector3(0f, -10f, 0f), damage);
@@ -113,7 +115,7 @@ namespace Tests
             Vector3 at = rocket.transform.position;
             for (int i = 0; i < grunts.Length; i++)
             {
-                float dist = Vector3.Distance(at, grunts[i].transform.position);
+                float dist = Vector3.Distance(at, stood[i]);
                 int expected = dist > radius / 1.5f ? damage - 3 : dist > radius / 2.5f ? damage - 2 : damage;
                 Assert.Equal(expected, before[i] - grunts[i].currentHealth);
                 Assert.True(expected > 0);
@@ -126,15 +128,28 @@ namespace Tests
             ToQuietLevel();
             Health player = Player();
             EnemyController grunt = Spawn("Grunt", player.transform.position + new Vector3(0f, 0f, 8f)).GetComponent<EnemyController>();
+            Transform wanderer = Spawn("Grunt", player.transform.position + new Vector3(30f, 0f, 30f));
+            Vector3 home = wanderer.position;
             // A fresh enemy stays inert for a while after its drop-in
             Wait(8.5f);
             Assert.Equal(player.startingHealth, player.currentHealth);
             Assert.False(grunt.enemyCanMove);
-            Wait(1.5f);
+            // Its wake-up and a first step aside take a random while, then it closes in and hurts
+            for (int i = 0; i < 150 && player.currentHealth == player.startingHealth; i++) Host.Frame();
             Assert.Equal(EnemyController.state.Attacking, grunt.enemyState);
             Assert.True(grunt.enemySight.playerInTrigger);
             Assert.True(Vector3.Distance(grunt.transform.position, player.transform.position) < 2f);
             Assert.True(player.currentHealth < player.startingHealth);
+
+            // One out of sight walks to each point it picks near its start and waits there
+            float farthest = 0f;
+            for (int i = 0; i < 400; i++)
+            {
+                Host.Frame();
+                farthest = Mathf.Max(farthest, Vector3.Distance(home, wanderer.position));
+            }
+            Assert.True(farthest > 0.5f);
+            Assert.True(farthest < wanderer.GetComponent<EnemyController>().Get<Vector2>("wanderRange").y + 1f);
         }
 
         // A charge aims at where the player stood when it began and ends on reaching that spot
@@ -223,6 +238,8 @@ namespace Tests
             };
             Wait(1f);
             int[] before = grunts.Select(g => g.currentHealth).ToArray();
+            // Where they stood when the blast came, before it moves them
+            Vector3[] stood = grunts.Select(g => g.transform.position).ToArray();
             Vector3[] spots = grunts.Select(g => g.transform.position).ToArray();
             barrel.TakeDamage(barrel.currentHealth - 1);
             Wait(2.9f);
@@ -253,6 +270,9 @@ namespace Tests
             Assert.Equal(plasma + gain, GlobalManager.instance.ammoPlasma);
             string screen = Play.Run("show");
             Assert.Contains("Popup Text: Plasma + " + gain, screen);
+            // The popup lies flat, its face turned to the camera looking down on it
+            Transform popup = Object.FindObjectOfType<WorldSpaceHandler>().transform;
+            Assert.True(Vector3.Dot(popup.forward, Camera.main.transform.forward) > 0f);
             Assert.Contains("Plasma: " + GlobalManager.instance.ammoPlasma + " / " + GlobalManager.instance.ammoMaxPlasma, screen);
         }
 

@@ -130,7 +130,7 @@ namespace Tests
             Assert.Equal(new[] { UpgradeObject.upgradeType.IncreaseAccuracy, UpgradeObject.upgradeType.SlowEnemyProjectiles, UpgradeObject.upgradeType.IncreaseFireRate }, offered);
         }
 
-        // Flags owned from the title on; the zero factors of max ammo and fire rate are meant and left out.
+        // Flags owned from the title on; the zero factor of fire rate is meant and left out.
         [Fact]
         public void UpgradeEffectsChangePlay()
         {
@@ -147,6 +147,9 @@ namespace Tests
             PlayerController pc = Player.GetComponent<PlayerController>();
             Health health = Player.GetComponent<Health>();
             Assert.Equal(health.currentHealth + Gm.upgradeHealthBonus, health.startingHealth);
+            int maxPlasma = Gm.ammoMaxPlasma, maxGunPowder = Gm.ammoMaxGunPowder;
+            Gm.UpdateMaxAmmoUpgrade();
+            Assert.True(Gm.ammoMaxPlasma > maxPlasma && Gm.ammoMaxGunPowder > maxGunPowder);
 
             Play.Run("axis Move Horizontal 1", "wait 0.2");
             Assert.Equal(pc.Get<float>("moveSpeed") * pc.Get<float>("movementUpgradeMultiplier"), pc.Get<Vector3>("moveDirection").magnitude, 3);
@@ -271,6 +274,8 @@ namespace Tests
         {
             Play.ToLevel();
             Gm.IncrementEgo(Gm.egoToNextLevel);
+            int maxPlasma = Gm.ammoMaxPlasma;
+            Gm.UpdateMaxAmmoUpgrade();
             foreach (var f in typeof(GlobalManager).GetFields().Where(f => f.Name.StartsWith("upgrade_"))) f.SetValue(Gm, true);
             Gm.currentWeaponsIndex.Add(2);
             Gm.lastCurrentPlayerHealth = 3;
@@ -279,6 +284,7 @@ namespace Tests
             Assert.Equal(Scenes.Level, Scene);
             Assert.All(typeof(GlobalManager).GetFields().Where(f => f.Name.StartsWith("upgrade_")), f => Assert.False((bool)f.GetValue(Gm)));
             Assert.Empty(Gm.currentWeaponsIndex);
+            Assert.Equal(maxPlasma, Gm.ammoMaxPlasma);
             Assert.Equal(1, Gm.currentPlayerLevel);
             Play.Run("wait 1.5");
             PlayerController pc = Player.GetComponent<PlayerController>();

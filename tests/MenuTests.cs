@@ -4,6 +4,7 @@ using Example;
 using Rewired.UI.ControlMapper;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -94,6 +95,15 @@ namespace Tests
             Resolution mode = UnityEngine.Screen.resolutions[resolution];
             Assert.Contains("Quality Name: " + QualitySettings.names[quality], Show());
             Assert.Contains("Resolution Name: " + mode.width + " x " + mode.height, Show());
+            // A click on the track jumps several notches in one change, and the names follow it
+            Slider qualitySlider = GameObject.Find("Quality").GetComponent<Slider>(), resolutionSlider = GameObject.Find("Resolution").GetComponent<Slider>();
+            qualitySlider.value = 0;
+            resolutionSlider.value = resolutionSlider.maxValue;
+            Resolution last = UnityEngine.Screen.resolutions[(int)resolutionSlider.maxValue];
+            Assert.Contains("Quality Name: " + QualitySettings.names[0], Show());
+            Assert.Contains("Resolution Name: " + last.width + " x " + last.height, Show());
+            qualitySlider.value = quality;
+            resolutionSlider.value = resolution;
 
             Play.Run("click Apply", "wait 0.5");
             Assert.Equal(quality, QualitySettings.GetQualityLevel());

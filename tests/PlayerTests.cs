@@ -390,6 +390,13 @@ namespace Tests
             Assert.Equal(0, Level.spawnedEnemies);
             Assert.True(EnemyTileSpawner.spawnChance > -1000);
             Assert.Equal(0, (EnemyTileSpawner.spawnChance + 1000) % 5);
+
+            // Crates still missing are placed on tiles as a last resort; breakables rest on the floor
+            Play.Run("wait 1");
+            Assert.Equal(Level.ammoCratesToSpawn, Level.spawnedAmmoCrates);
+            foreach (Transform tile in GameObject.Find("Generator").transform)
+                foreach (Transform item in tile)
+                    if (item.CompareTag("Destructible")) Assert.Equal(0f, item.position.y - item.GetComponent<Collider>().bounds.extents.y, 3);
         }
 
         // The accuracy upgrade keeps the rifle's burst within its own spread; without it recoil widens it

@@ -10,7 +10,13 @@ namespace UnityEngine
 
         public Bounds bounds
         {
-            get { Shape s = WorldShape(); return new Bounds(s.c, s.h * 2f); }
+            get
+            {
+                // Empty for a collider outside the physics scene: a prefab's, an inactive or a disabled one
+                if (!enabled || gameObject.prefab || !gameObject.activeInHierarchy) return new Bounds(Vector3.zero, Vector3.zero);
+                Shape s = WorldShape();
+                return new Bounds(s.c, s.h * 2f);
+            }
         }
 
         public Rigidbody attachedRigidbody
