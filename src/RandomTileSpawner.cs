@@ -94,9 +94,9 @@ public class RandomTileSpawner : MonoBehaviour {
                     // Once the level quota for this crate kind is met, the break skips this entry;
                     // later entries on the tile still spawn.
                     if (spawnTile[i].isAmmoCrate && level.spawnedAmmoCrates >= level.ammoCratesToSpawn) {
-                        return;
+                        break;
                     } else if (spawnTile[i].isWeaponCrate && level.spawnedWeaponCrates >= level.weaponCratesToSpawn) {
-                        return;
+                        break;
                     }
 
                     GameObject spawnedItem = Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform) as GameObject;
