@@ -352,7 +352,7 @@ namespace Example
             Prefabs.Ensure();
             if (UnityEngine.Object.FindObjectOfType<GlobalManager>() == null)
             {
-                GameObject gm = (GameObject)UnityEngine.Object.Instantiate(Prefabs.Get("GlobalManager"));
+                GameObject gm = UnityEngine.Object.Instantiate(Prefabs.Get("GlobalManager"));
                 gm.name = "GlobalManager";
                 BuildCameraRig();
                 return;

@@ -135,7 +135,7 @@ public class GlobalManager : MonoBehaviour
             if (_instance == null)
             {
                 // _Instance is null, which means it was either not initialized or the object was destroyed
-                _instance = FindObjectOfType(typeof(GlobalManager)) as GlobalManager;
+                _instance = FindObjectOfType<GlobalManager>();
 
                 // _Instance is still null, which means it isn't ready.
                 // Manually throw a new object into the world

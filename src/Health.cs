@@ -287,8 +287,8 @@ public class Health : MonoBehaviour
                 PlayerController playC = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
                 if ((playC.firstWeapon && playC.firstWeapon.ammoTypeInt == 0) || (playC.secondWeapon && playC.secondWeapon.ammoTypeInt == 0)) //Plasma
                 {
-                    // Float casts avoid integer division, so 30 of 100 gives 30.
-                    float currentPlasmaAmount = ((float)GlobalManager.instance.ammoPlasma / (float)GlobalManager.instance.ammoMaxPlasma) * 100f;
+                    // A float cast avoids integer division, so 30 of 100 gives 30.
+                    float currentPlasmaAmount = ((float)GlobalManager.instance.ammoPlasma / GlobalManager.instance.ammoMaxPlasma) * 100f;
                     if (currentPlasmaAmount < 35f)
                     {
                         spawnLikelihood += 20;
@@ -297,7 +297,7 @@ public class Health : MonoBehaviour
 
                 if ((playC.firstWeapon && playC.firstWeapon.ammoTypeInt == 1) || (playC.secondWeapon && playC.secondWeapon.ammoTypeInt == 1)) //Gun powder
                 {
-                    float currentGunPowderAmount = ((float)GlobalManager.instance.ammoGunPowder / (float)GlobalManager.instance.ammoMaxGunPowder) * 100f;
+                    float currentGunPowderAmount = ((float)GlobalManager.instance.ammoGunPowder / GlobalManager.instance.ammoMaxGunPowder) * 100f;
                     if (currentGunPowderAmount < 35f)
                     {
                         spawnLikelihood += 20;
@@ -306,7 +306,7 @@ public class Health : MonoBehaviour
 
                 if ((playC.firstWeapon && playC.firstWeapon.ammoTypeInt == 2) || (playC.secondWeapon && playC.secondWeapon.ammoTypeInt == 2)) //Dark Matter
                 {
-                    float currentDarkMatterAmount = ((float)GlobalManager.instance.ammoDarkMatter / (float)GlobalManager.instance.ammoMaxDarkMatter) * 100f;
+                    float currentDarkMatterAmount = ((float)GlobalManager.instance.ammoDarkMatter / GlobalManager.instance.ammoMaxDarkMatter) * 100f;
                     if (currentDarkMatterAmount < 35f)
                     {
                         spawnLikelihood += 20;

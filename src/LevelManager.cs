@@ -15,7 +15,7 @@ public class LevelManager : MonoBehaviour
 		// GlobalManager.instance is read below.
 		if (FindObjectOfType(typeof(GlobalManager)) == null)
 		{
-			GameObject gmPref = Instantiate(globalManagerPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject gmPref = Instantiate(globalManagerPrefab, Vector3.zero, Quaternion.identity);
 			gmPref.name = "GlobalManager";
 		}
 		// Scene 0 keeps the cursor visible; every other scene hides it. The intro and ego setup in
@@ -139,7 +139,7 @@ public class LevelManager : MonoBehaviour
 
 		if (spawnedAmmoCrates < ammoCratesToSpawn || spawnedWeaponCrates < weaponCratesToSpawn)
 		{
-			RandomTileSpawner[] spawners = FindObjectsOfType(typeof(RandomTileSpawner)) as RandomTileSpawner[];
+			RandomTileSpawner[] spawners = FindObjectsOfType<RandomTileSpawner>();
 
 			for (int i = 0; i < spawners.Length; i++)
 			{

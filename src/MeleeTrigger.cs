@@ -36,7 +36,7 @@ public class MeleeTrigger : MonoBehaviour
 				}
 
 				// Knockback scales with damage: 3 damage gives 1.0.
-				meleeHit.transform.GetComponent<Health>().TakeDamage(damageToInflict, (float)damageToInflict / 3f, 0.4f, 0.25f, true);
+				meleeHit.transform.GetComponent<Health>().TakeDamage(damageToInflict, damageToInflict / 3f, 0.4f, 0.25f, true);
 
 				Camera.main.GetComponent<CameraController>().CameraShake(.2f, .2f);
 			}

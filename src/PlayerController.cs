@@ -275,7 +275,7 @@ public class PlayerController : MonoBehaviour
 
     private Weapon MakeWeapon(GameObject weaponPrefab)
     {
-        GameObject weaponObject = Instantiate(weaponPrefab, weaponHand.position, weaponHand.rotation) as GameObject;
+        GameObject weaponObject = Instantiate(weaponPrefab, weaponHand.position, weaponHand.rotation);
         Weapon weapon = weaponObject.GetComponent<Weapon>();
         HoldWeapon(weapon);
         return weapon;

@@ -99,7 +99,7 @@ public class RandomTileSpawner : MonoBehaviour {
                         break;
                     }
 
-                    GameObject spawnedItem = Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform) as GameObject;
+                    GameObject spawnedItem = Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform);
                     if (spawnedItem.CompareTag("Destructible")) {
                         spawnedItem.transform.position += Vector3.up * spawnedItem.GetComponent<Collider>().bounds.extents.y;
                     }
@@ -147,13 +147,13 @@ public class RandomTileSpawner : MonoBehaviour {
             GameObject crate = null;
             for (int i = 0; i < spawnTile.Length; i++) {  
                 if(spawnTile[i].isAmmoCrate && level.spawnedAmmoCrates < level.ammoCratesToSpawn && !spawnedAmmoCrate && !spawnedWeaponCrate) {
-                    crate = Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform) as GameObject;
+                    crate = Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform);
                     level.spawnedAmmoCrates++;
                     spawnedAmmoCrate = true;
                     Debug.Log("Spawning last minute ammo crate!");
                     previousItemsSpawnSeperation = spawnTile[i].spawnSeperation;
                 } else if(spawnTile[i].isWeaponCrate && level.spawnedWeaponCrates < level.weaponCratesToSpawn && !spawnedWeaponCrate && !spawnedAmmoCrate) {
-                    crate = Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform) as GameObject;
+                    crate = Instantiate(spawnTile[i].spawnObject, spawnPosition, Quaternion.Euler(new Vector3(0, Random.Range(0, 359f), 0)), transform);
                     level.spawnedWeaponCrates++;
                     spawnedWeaponCrate = true;
                     Debug.Log("Spawning last minute weapon crate!");

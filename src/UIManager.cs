@@ -1554,8 +1554,8 @@ public class UIManager : MonoBehaviour
                 {
                     allUpgradeButtons[randomUpgrade].gameObject.SetActive(true);
                     allUpgradeButtons[randomUpgrade].GetComponent<Button>().interactable = true;
-                    // The Vector3 slot is cast to Vector2, so its z is dropped.
-                    allUpgradeButtons[randomUpgrade].GetComponent<RectTransform>().anchoredPosition = (Vector2)upgradeButtonPositions[pickedUpgrades];
+                    // The Vector3 slot becomes a Vector2, so its z is dropped.
+                    allUpgradeButtons[randomUpgrade].GetComponent<RectTransform>().anchoredPosition = upgradeButtonPositions[pickedUpgrades];
                     pickedUpgradeList.Add(randomUpgrade);
 
                     pickedUpgrades++;

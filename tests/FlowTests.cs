@@ -179,7 +179,7 @@ namespace Tests
             Assert.Equal(hurt + 1, health.currentHealth);
 
             // An enemy shot leaves at the slowed force
-            GameObject runner = (GameObject)Object.Instantiate(Prefabs.Get("Runner"), Player.transform.position + new Vector3(0f, 0f, 4f), Quaternion.Euler(0f, 180f, 0f));
+            GameObject runner = Object.Instantiate(Prefabs.Get("Runner"), Player.transform.position + new Vector3(0f, 0f, 4f), Quaternion.Euler(0f, 180f, 0f));
             Play.Run("wait 0.02");
             runner.GetComponent<EnemyController>().ApproachedRanged();
             Rigidbody shot = Object.FindObjectsOfType<ProjectileBase>().First(p => p.CompareTag("EnemyProjectile")).GetComponent<Rigidbody>();
@@ -308,7 +308,7 @@ namespace Tests
             Assert.True(Vector3.Distance(sunAt + 50 * sun.Get<Vector3>("scrollSpeed"), sun.transform.position) < 1e-3f);
 
             // A cover placed just ahead of the player: turned at random, and its glass fades while the player is inside its trigger
-            GameObject cover = (GameObject)Object.Instantiate(Prefabs.Get("Cover"), Player.transform.position + new Vector3(0f, 0f, 1.8f), Quaternion.identity);
+            GameObject cover = Object.Instantiate(Prefabs.Get("Cover"), Player.transform.position + new Vector3(0f, 0f, 1.8f), Quaternion.identity);
             Assert.True(cover.isStatic);
             Assert.NotEqual(0f, cover.transform.eulerAngles.y);
             Material glass = cover.GetComponentInChildren<Renderer>().materials[cover.GetComponent<CoverAlpha>().Get<int>("materialIndex")];

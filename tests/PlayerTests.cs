@@ -39,7 +39,7 @@ namespace Tests
         // A weapon dropped on the player, picked up with the Pickup button, its player found
         static Weapon PickUp(string prefab)
         {
-            Weapon w = ((GameObject)Object.Instantiate(Prefabs.Get(prefab), Player.transform.position + Vector3.up, Quaternion.identity)).GetComponent<Weapon>();
+            Weapon w = Object.Instantiate(Prefabs.Get(prefab), Player.transform.position + Vector3.up, Quaternion.identity).GetComponent<Weapon>();
             Play.Run("wait 0.2", "press Pickup", "wait 0.5");
             return w;
         }
@@ -220,7 +220,7 @@ namespace Tests
             Calm();
             PlayerController player = Player;
             // A new enemy stands still for its first 8.8 s
-            Health grunt = ((GameObject)Object.Instantiate(Prefabs.Get("Grunt"), new Vector3(28f, 0f, 28f), Quaternion.identity)).GetComponent<Health>();
+            Health grunt = Object.Instantiate(Prefabs.Get("Grunt"), new Vector3(28f, 0f, 28f), Quaternion.identity).GetComponent<Health>();
             Play.Run("wait 9", "axis Aim Vertical -1", "wait 0.1", "axis Aim Vertical 0");
             grunt.transform.position = player.transform.position + player.transform.forward * 2f;
             int health = grunt.currentHealth;
@@ -330,7 +330,7 @@ namespace Tests
         {
             Play.ToLevel("Soldier");
             Calm();
-            Health grunt = ((GameObject)Object.Instantiate(Prefabs.Get("Grunt"), new Vector3(28f, 0f, 28f), Quaternion.identity)).GetComponent<Health>();
+            Health grunt = Object.Instantiate(Prefabs.Get("Grunt"), new Vector3(28f, 0f, 28f), Quaternion.identity).GetComponent<Health>();
             Play.Run("wait 0.1");
             grunt.currentHealth = 20;
             // Soldier: melee hits within 0.5 s are ignored, other hits are not
