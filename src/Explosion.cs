@@ -43,11 +43,8 @@ public class Explosion : MonoBehaviour
                 // surface, so large objects can fall into a lower band.
                 float dist = Vector3.Distance(transform.position, col.transform.position);
                 int newDmg = 8;
-                if (col.CompareTag("Destructible"))
-                {
-                    newDmg = newDmg;
-                }
-                else
+                // Breakables take the full damage
+                if (!col.CompareTag("Destructible"))
                 {
                     // Reduce the damage the further away the target is
                     if (dist > explosionRadius / 1.5f)
@@ -57,10 +54,6 @@ public class Explosion : MonoBehaviour
                     else if (dist > explosionRadius / 2.5f)
                     {
                         newDmg -= 3;
-                    }
-                    else
-                    {
-                        newDmg = newDmg;
                     }
                 }
                 col.GetComponent<Health>().TakeDamage(newDmg, 1, 2, 0, false);

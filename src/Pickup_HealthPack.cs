@@ -73,7 +73,7 @@ public class Pickup_HealthPack : Pickup_Base
     /// Unity calls only this OnEnable, not the one in Pickup_Base, so ui has to be assigned here as
     /// well.
     /// </summary>
-    private new void OnEnable()
+    private void OnEnable()
     {
         ui = Camera.main.GetComponent<UIManager>();
         if (GetComponentInChildren<ParticleSystem>())

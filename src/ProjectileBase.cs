@@ -138,8 +138,6 @@ public class ProjectileBase : MonoBehaviour {
                             calculatedDamage -= 3;
                         } else if (dist > explosionRadius / 2.5f) {
                             calculatedDamage -= 2;
-                        } else {
-                            calculatedDamage = damage;
                         }
 
                         // The extra arguments scale with base damage, not falloff: damage 10
