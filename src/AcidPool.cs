@@ -48,10 +48,8 @@ public class AcidPool : MonoBehaviour
 
         transform.GetChild(0).localPosition = new Vector3(0f, 0.1f, 0f);
 
-        float randomScale = 5f;
-
         // Grows only on X and Z, so the pool spreads flat to 5x5 while keeping its height.
-        LeanTween.scale(this.gameObject, new Vector3(randomScale, 1f, randomScale), 1f).setEase(LeanTweenType.easeInQuad);
+        LeanTween.scale(this.gameObject, new Vector3(5f, 1f, 5f), 1f).setEase(LeanTweenType.easeInQuad);
 
         acidSoundSource.Play();
     }

@@ -81,9 +81,7 @@ public class EnemyTileSpawner : MonoBehaviour
             // spawnChance is static and shared by every tile; each failed roll adds five for all
             // later tiles and nothing here lowers it again.
             int rand = Random.Range(0, 100);
-            int spawnCheck = 0;
-            spawnCheck += spawnChance;
-            if (rand < spawnCheck && spawnNum > 0)
+            if (rand < spawnChance && spawnNum > 0)
             {
                 RaycastHit hit;
                 if (Physics.Raycast(spawnPos, Vector3.down, out hit, 20, spawnMask))

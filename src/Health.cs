@@ -275,8 +275,7 @@ public class Health : MonoBehaviour
         {
             // rand is 0 to 99, so spawnChance works as a percentage.
             int rand = Random.Range(0, 100);
-            int spawnLikelihood = 0;
-            spawnLikelihood += spawnGroup[i].spawnChance;
+            int spawnLikelihood = spawnGroup[i].spawnChance;
 
             //If we are spawning ammo, then we need to check our current ammo count, and see which weapons we have.
             //If our ammo is low, increase the chance that we want to drop it on death

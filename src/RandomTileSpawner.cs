@@ -42,18 +42,14 @@ public class RandomTileSpawner : MonoBehaviour {
         previousItemsSpawnSeperation = spawnTile[0].spawnSeperation;
 
         for (int i = 0; i < spawnTile.Length; i++) {
-            // rnd is uniform over 0..spawnNumber: spawnNumber 3 gives 0, 1, 2 or 3 copies with
+            // copies is uniform over 0..spawnNumber: spawnNumber 3 gives 0, 1, 2 or 3 copies with
             // equal odds.
-            int rnd = spawnTile[i].spawnNumber - Random.Range(0, spawnTile[i].spawnNumber + 1);
+            int copies = spawnTile[i].spawnNumber - Random.Range(0, spawnTile[i].spawnNumber + 1);
             int spawnChanceRnd = Random.Range(0, 100);
-            int chanceValue = 0;
 
-            // Reset for each entry, so each entry rolls on its own: spawnChance 15 means a 15 in
-            // 100 chance.
-            chanceValue += spawnTile[i].spawnChance;
-
-            if (rnd > 0 && spawnChanceRnd < chanceValue) {
-                for (int j = 0; j < rnd; j++) {
+            // Each entry rolls on its own: spawnChance 15 means a 15 in 100 chance.
+            if (copies > 0 && spawnChanceRnd < spawnTile[i].spawnChance) {
+                for (int j = 0; j < copies; j++) {
                     Vector3 spawnPosition = transform.position;
 
                     // Slot counter shared by all entries. Slot 0 is the tile centre; slots 1–4 are

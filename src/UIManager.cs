@@ -393,11 +393,7 @@ public class UIManager : MonoBehaviour
     /// </summary>
     private string ParseMaxEgoValue(int ego)
     {
-        string egoString = ego.ToString();
-
-        egoString = string.Format("{0:#,###0}", ego);
-
-        return egoString;
+        return string.Format("{0:#,###0}", ego);
     }
 
     /// <summary>
@@ -406,11 +402,7 @@ public class UIManager : MonoBehaviour
     /// </summary>
     private string FormatCurrentEgo(float currEgo)
     {
-        string egoString = currEgo.ToString();
-
-        egoString = string.Format("{0:#,###0}", currEgo);
-
-        return egoString;
+        return string.Format("{0:#,###0}", currEgo);
     }
 
     public void SetCurrentLevelText(int currentLevelNumber)
