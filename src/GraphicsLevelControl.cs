@@ -6,7 +6,7 @@ public class GraphicsLevelControl : MonoBehaviour
 {
     [SerializeField] private AudioClip moveSliderSound;
     private Slider mainSlider;
-    private float currentScrollbarValue;
+    private float currentSliderValue;
     [SerializeField] private TextMeshProUGUI qualityNameDisplay = null;
     [SerializeField] private GameObject objectToAnimate = null;
     private Animator anim;
@@ -25,7 +25,7 @@ public class GraphicsLevelControl : MonoBehaviour
         mainSlider.interactable = false;
 
         mainSlider.value = GlobalManager.instance.qualityLevelSlider;
-        currentScrollbarValue = mainSlider.value;
+        currentSliderValue = mainSlider.value;
         qualityNameDisplay.text = QualitySettings.names[GlobalManager.instance.qualityLevel];
         mainSlider.interactable = true;
     }
@@ -43,15 +43,15 @@ public class GraphicsLevelControl : MonoBehaviour
 
             // The temp level moves by as many steps as the slider did, so a click on the track
             // that jumps several quality levels is followed exactly.
-            if (mainSlider.value > currentScrollbarValue)
+            if (mainSlider.value > currentSliderValue)
             {
-                GlobalManager.instance.tempQualityLevel += (int)(mainSlider.value - currentScrollbarValue);
+                GlobalManager.instance.tempQualityLevel += (int)(mainSlider.value - currentSliderValue);
             }
-            if (mainSlider.value < currentScrollbarValue)
+            if (mainSlider.value < currentSliderValue)
             {
-                GlobalManager.instance.tempQualityLevel -= (int)(currentScrollbarValue - mainSlider.value);
+                GlobalManager.instance.tempQualityLevel -= (int)(currentSliderValue - mainSlider.value);
             }
-            currentScrollbarValue = mainSlider.value;
+            currentSliderValue = mainSlider.value;
             GlobalManager.instance.tempQualityLevelSlider = mainSlider.value;
 
             qualityNameDisplay.text = QualitySettings.names[GlobalManager.instance.tempQualityLevel];

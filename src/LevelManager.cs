@@ -15,8 +15,8 @@ public class LevelManager : MonoBehaviour
 		// GlobalManager.instance is read below.
 		if (FindObjectOfType(typeof(GlobalManager)) == null)
 		{
-			GameObject gmPref = Instantiate(globalManagerPrefab, Vector3.zero, Quaternion.identity);
-			gmPref.name = "GlobalManager";
+			GameObject globalManager = Instantiate(globalManagerPrefab, Vector3.zero, Quaternion.identity);
+			globalManager.name = "GlobalManager";
 		}
 		// Scene 0 keeps the cursor visible; every other scene hides it. The intro and ego setup in
 		// GeneratorDelay are also skipped for scene 0.

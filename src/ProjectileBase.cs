@@ -126,12 +126,12 @@ public class ProjectileBase : MonoBehaviour {
         if (type == projectileType.Exploding || type == projectileType.RPG) {
             Collider[] colliders = Physics.OverlapSphere(transform.position, explosionRadius, explisionMask);
 
-            foreach (Collider nearbyColliders in colliders) {
+            foreach (Collider nearbyCollider in colliders) {
 
-                if (nearbyColliders.CompareTag("Player") || nearbyColliders.CompareTag("Enemy")) {
-                    if (nearbyColliders.GetComponent<Health>()) {
+                if (nearbyCollider.CompareTag("Player") || nearbyCollider.CompareTag("Enemy")) {
+                    if (nearbyCollider.GetComponent<Health>()) {
                         int calculatedDamage = damage;
-                        float dist = Vector3.Distance(transform.position, nearbyColliders.transform.position);
+                        float dist = Vector3.Distance(transform.position, nearbyCollider.transform.position);
                         // Falloff with explosionRadius 5: beyond 3.33 units deals damage minus 3,
                         // beyond 2 units damage minus 2, closer deals full damage.
                         if (dist > explosionRadius / 1.5f) {
@@ -142,21 +142,21 @@ public class ProjectileBase : MonoBehaviour {
 
                         // The extra arguments scale with base damage, not falloff: damage 10
                         // passes 3.03 and 5, plus half of pushbackDelay.
-                        nearbyColliders.GetComponent<Health>().TakeDamage(calculatedDamage, damage / 3.3f, damage / 2f, pushbackDelay / 2f);
+                        nearbyCollider.GetComponent<Health>().TakeDamage(calculatedDamage, damage / 3.3f, damage / 2f, pushbackDelay / 2f);
                         
-                        if(pushbackForce > 0 && nearbyColliders.CompareTag("Enemy")) {
+                        if(pushbackForce > 0 && nearbyCollider.CompareTag("Enemy")) {
                             // The offset is not normalized, so force grows with distance: an enemy
                             // 3 units away at pushbackForce 50 gets a force of 150.
-                            Vector3 force = (nearbyColliders.transform.position - transform.position) * (pushbackForce);
-                            nearbyColliders.GetComponent<EnemyController>().PushbackEnemy(force, pushbackDelay);
+                            Vector3 force = (nearbyCollider.transform.position - transform.position) * (pushbackForce);
+                            nearbyCollider.GetComponent<EnemyController>().PushbackEnemy(force, pushbackDelay);
                         }
                     }
                 }
 
                 // Destructibles in range take flat damage, with no falloff or pushback.
-                if (nearbyColliders.CompareTag("Destructible")) {
-                    if (nearbyColliders.GetComponent<Health>()) {
-                        nearbyColliders.GetComponent<Health>().TakeDamage(damage);
+                if (nearbyCollider.CompareTag("Destructible")) {
+                    if (nearbyCollider.GetComponent<Health>()) {
+                        nearbyCollider.GetComponent<Health>().TakeDamage(damage);
                     }
                 }
             }

@@ -147,10 +147,10 @@ public class Weapon : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the name, this takes fireAmmoCost away from the shared pool and refreshes that
-    /// counter. Melee spends nothing.
+    /// Takes fireAmmoCost away from the shared pool and refreshes that counter. Melee spends
+    /// nothing.
     /// </summary>
-    private void IncrementAmmoCount()
+    private void DecrementAmmoCount()
     {
         if (ammo == ammoType.Plasma)
         {
@@ -199,7 +199,7 @@ public class Weapon : MonoBehaviour
             {
                 if (HasCurrentAmmoType())
                 {
-                    IncrementAmmoCount();
+                    DecrementAmmoCount();
 
                     camController.CameraShake(camShakeStrength, camShakeLength);
 
@@ -244,15 +244,15 @@ public class Weapon : MonoBehaviour
             {
                 if (HasCurrentAmmoType())
                 {
-                    IncrementAmmoCount();
+                    DecrementAmmoCount();
 
                     camController.CameraShake(camShakeStrength, camShakeLength);
 
                     // One shell spends fireAmmoCost once but fires 6 pellets (4 for the plasma
                     // shotgun). Each pellet gets its own spread and ±10 speed jitter.
-                    int loop = 6;
-                    if (weapon == weaponType.PlasmaShotgun) loop = 4;
-                    for (int i = 0; i < loop; i++)
+                    int pellets = 6;
+                    if (weapon == weaponType.PlasmaShotgun) pellets = 4;
+                    for (int i = 0; i < pellets; i++)
                     {
                         Vector3 newRot = player.fireRefernece.eulerAngles;
                         float spread = fireSpread * player.recoilMultiplier;
@@ -287,7 +287,7 @@ public class Weapon : MonoBehaviour
         {
             // The burst ends early when the pool runs dry, so it never goes below zero.
             if (!HasCurrentAmmoType()) yield break;
-            IncrementAmmoCount();
+            DecrementAmmoCount();
 
             Vector3 newRot = player.fireRefernece.eulerAngles;
             float spread = fireSpread;
