@@ -7,7 +7,7 @@ using MovementEffects;
 /// </summary>
 public class CameraController : MonoBehaviour
 {
-	[HeaderAttribute("General Configuration")]
+	[Header("General Configuration")]
 	public Vector3 targetOffset = new Vector3(0f, 3.5f, 7f);
     [SerializeField] private float dynamicZoomSpeed = 0.15f;
 	[SerializeField] private float minZoom = 30f;

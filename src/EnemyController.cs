@@ -7,7 +7,7 @@ using Mad;
 
 public class EnemyController : MonoBehaviour
 {
-	[HideInInspector] public EnemyController.state enemyState;
+	[HideInInspector] public state enemyState;
 
 	private float currentSpeed;
 	private Quaternion randomRotation;

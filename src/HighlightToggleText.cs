@@ -5,7 +5,7 @@ using System.Collections;
 public class HighlightToggleText : MonoBehaviour
 {
     public enum toggleItem { fullscreen, screenshake }
-    public toggleItem toggle = new toggleItem();
+    public toggleItem toggle;
 
     //this script is attached to an object that already has a checkbox attached, and reads from that.
     private Toggle checkBox;

@@ -123,7 +123,7 @@ public class LevelExit : MonoBehaviour
 
         // 6480 degrees is 18 turns over 3.75 s. The waits below also total 3.75 s, so the player
         // is hidden as the spin ends.
-        LeanTween.rotate(player.gameObject, new Vector3(0, 3240 * 2, 0), 3.75f).setEase(LeanTweenType.easeInQuad);
+        LeanTween.rotate(player.gameObject, new Vector3(0, 6480, 0), 3.75f).setEase(LeanTweenType.easeInQuad);
 
         yield return Timing.WaitForSeconds(3);
 

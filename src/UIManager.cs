@@ -38,10 +38,10 @@ public class UIManager : MonoBehaviour
     [SerializeField] private TextMeshProUGUI darkMatterOutOfAmmo;
 
     [SerializeField] private RectTransform activeAmmoBG;
-    [SerializeField] private Vector2 ammoPlasmaLocation = new Vector2(0f,0f);
-    [SerializeField] private Vector2 ammoGunPowderLocation = new Vector2(0f,0f);
-    [SerializeField] private Vector2 ammoDarkMatterLocation = new Vector2(0f,0f);
-    [SerializeField] private Vector2 ammoMeleeLocation = new Vector2(0f,0f);
+    [SerializeField] private Vector2 ammoPlasmaLocation = Vector2.zero;
+    [SerializeField] private Vector2 ammoGunPowderLocation = Vector2.zero;
+    [SerializeField] private Vector2 ammoDarkMatterLocation = Vector2.zero;
+    [SerializeField] private Vector2 ammoMeleeLocation = Vector2.zero;
     [SerializeField] private TextMeshProUGUI startSequenceReady;
     [SerializeField] private AudioClip readyImpactSound;
 
@@ -650,25 +650,25 @@ public class UIManager : MonoBehaviour
         Timing.RunCoroutine(CallWeaponSwap(activeImage, weaponName, ammoTypeInt));
     }
 
-    private IEnumerator<float> CallWeaponSwap(Texture updatedImage, string name, int ammoTypeToInt)
+    private IEnumerator<float> CallWeaponSwap(Texture updatedImage, string name, int ammoTypeInt)
     {
         // Any value outside 0 to 3 leaves the highlight where it was.
-        if(ammoTypeToInt == 0)
+        if(ammoTypeInt == 0)
         {
             activeAmmoBG.anchoredPosition = ammoPlasmaLocation;
         }
 
-        if(ammoTypeToInt == 1)
+        if(ammoTypeInt == 1)
         {
             activeAmmoBG.anchoredPosition = ammoGunPowderLocation;
         }
 
-        if(ammoTypeToInt == 2)
+        if(ammoTypeInt == 2)
         {
             activeAmmoBG.anchoredPosition = ammoDarkMatterLocation;
         }
 
-        if(ammoTypeToInt == 3)
+        if(ammoTypeInt == 3)
         {
             activeAmmoBG.anchoredPosition = ammoMeleeLocation;
         }
@@ -678,7 +678,7 @@ public class UIManager : MonoBehaviour
         if(LeanTween.isTweening(weaponBackgroundGraphic.gameObject))
         {
             LeanTween.cancel(weaponBackgroundGraphic.gameObject);
-            weaponBackgroundGraphic.gameObject.transform.localRotation = Quaternion.Euler(Vector3.zero);
+            weaponBackgroundGraphic.gameObject.transform.localRotation = Quaternion.identity;
         }
 
         // A full turn about the local right axis over 0.2 s. The texture and name change at the
@@ -924,14 +924,14 @@ public class UIManager : MonoBehaviour
             Transform decalFX = PathologicalGames.PoolManager.Pools["PoolManager"].Spawn(bulletHoleParticle, transform.position, Quaternion.identity);
             // Parenting to menuCanvas keeps the decal inside the menu canvas and its draw order.
             decalFX.SetParent(menuCanvas.transform);
-            decalFX.localRotation = Quaternion.Euler(Vector3.zero);
+            decalFX.localRotation = Quaternion.identity;
 
             // *** Convert mouse coordinates to usable world space position in canvas
-            Vector2 out2v;
+            Vector2 localPoint;
             // Maps the mouse from screen pixels into menuCanvas local space through Camera.main.
             // TransformPoint then turns that into a world position on the canvas plane.
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(menuCanvas.transform as RectTransform, Input.mousePosition, Camera.main, out out2v);
-            decalFX.position = menuCanvas.transform.TransformPoint(out2v);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(menuCanvas.transform as RectTransform, Input.mousePosition, Camera.main, out localPoint);
+            decalFX.position = menuCanvas.transform.TransformPoint(localPoint);
         }
 
         // Does nothing when no select sounds are assigned.
@@ -1369,7 +1369,7 @@ public class UIManager : MonoBehaviour
     {
         yield return Timing.WaitForSeconds(2f);
 
-        startSequenceReady.transform.localRotation = Quaternion.Euler(Vector3.zero);
+        startSequenceReady.transform.localRotation = Quaternion.identity;
 
         startSequenceReady.text = "Ready";
         startSequenceReady.transform.localScale = new Vector3(10f, 10f, 10f);
@@ -1396,7 +1396,7 @@ public class UIManager : MonoBehaviour
 
         yield return Timing.WaitForSeconds(0.3f);
 
-        startSequenceReady.transform.localRotation = Quaternion.Euler(Vector3.zero);
+        startSequenceReady.transform.localRotation = Quaternion.identity;
 
         // Alpha is restored to 1, since the fade just left the text invisible.
         startSequenceReady.color = new Color(startSequenceReady.color.r, startSequenceReady.color.g, startSequenceReady.color.b, 1f);
@@ -1423,7 +1423,7 @@ public class UIManager : MonoBehaviour
 
         yield return Timing.WaitForSeconds(0.3f);
 
-        startSequenceReady.transform.localRotation = Quaternion.Euler(Vector3.zero);
+        startSequenceReady.transform.localRotation = Quaternion.identity;
         startSequenceReady.color = new Color(startSequenceReady.color.r, startSequenceReady.color.g, startSequenceReady.color.b, 1f);
 
         startSequenceReady.text = "Give 'em Hell";
@@ -1451,7 +1451,7 @@ public class UIManager : MonoBehaviour
         yield return Timing.WaitForSeconds(1f);
 
         startSequenceReady.color = new Color(startSequenceReady.color.r, startSequenceReady.color.g, startSequenceReady.color.b, 1f);
-        startSequenceReady.transform.localRotation = Quaternion.Euler(Vector3.zero);
+        startSequenceReady.transform.localRotation = Quaternion.identity;
 
         startSequenceReady.gameObject.SetActive(false);
     }
@@ -1496,7 +1496,7 @@ public class UIManager : MonoBehaviour
         // *** Oscillate each letter of level complete to the screen att very quick interval 
         levelCompleteParent.SetActive(true);
 
-        Vector3 letterScale = new Vector3(1f, 1f, 1f);
+        Vector3 letterScale = Vector3.one;
         Vector3 preScale = new Vector3(10f, 10f, 10f);
 
         for (var i = 0; i < levelCompleteLetters.Length; i++)
@@ -1634,7 +1634,7 @@ public class UIManager : MonoBehaviour
         // *** Oscillate each letter of game over to the screen at very quick interval 
         gameoverParent.SetActive(true);
 
-        Vector3 letterScale = new Vector3(1f, 1f, 1f);
+        Vector3 letterScale = Vector3.one;
         Vector3 preScale = new Vector3(10f, 10f, 10f);
 
         for (var i = 0; i < gameoverLetters.Length; i++)
