@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 14-19: projectiles, enemy AI, elite waves, damage and death, pickups, ego and combo.
+    // Projectiles, enemy AI, elite waves, damage and death, pickups, ego and combo.
     public class CombatTests
     {
         const int Seed = 3;
