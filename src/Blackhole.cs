@@ -50,7 +50,7 @@ public class Blackhole : MonoBehaviour
 
         if (implosionParticles)
         {
-            Transform implodeSpawn = PathologicalGames.PoolManager.Pools["PoolManager"].Spawn(implosionParticles, transform.position + Vector3.up, Quaternion.identity);
+            Transform implodeSpawn = PoolManager.Pools["PoolManager"].Spawn(implosionParticles, transform.position + Vector3.up, Quaternion.identity);
             // Particles return to the pool after one cycle of their main duration.
             PoolManager.Pools["PoolManager"].Despawn(implodeSpawn, implodeSpawn.GetComponent<ParticleSystem>().main.duration);
         }

@@ -204,7 +204,7 @@ public class ProjectileBase : MonoBehaviour {
         PathologicalGames.PoolManager.Pools["PoolManager"].Spawn(acidPoolPrefab, transform.position, transform.rotation);
 
         if (acidPoolSound) {
-            SoundManager.PlaySFX(acidPoolSound, false, 0, (SoundManager.GetVolumeSFX() * 0.7f), UnityEngine.Random.Range(0.9f, 1.1f), transform.position, null, SoundDuckingSetting.DoNotDuck);
+            SoundManager.PlaySFX(acidPoolSound, false, 0, (SoundManager.GetVolumeSFX() * 0.7f), Random.Range(0.9f, 1.1f), transform.position, null, SoundDuckingSetting.DoNotDuck);
         }
 
         CallProjectileDestroy();
@@ -219,13 +219,13 @@ public class ProjectileBase : MonoBehaviour {
 
         if (type == projectileType.Exploding || type == projectileType.RPG) {
             if (explosionHitSound) {
-                SoundManager.PlaySFX(explosionHitSound, false, 0, (SoundManager.GetVolumeSFX() * 0.7f), UnityEngine.Random.Range(0.8f, 1.2f), transform.position, null, SoundDuckingSetting.DoNotDuck);
+                SoundManager.PlaySFX(explosionHitSound, false, 0, (SoundManager.GetVolumeSFX() * 0.7f), Random.Range(0.8f, 1.2f), transform.position, null, SoundDuckingSetting.DoNotDuck);
             }
         } else {
             // General hit sounds play only on surfaces other than enemies and destructibles, and
             // only if the array is not empty.
             if (!hitTransform.CompareTag("Enemy") && !hitTransform.CompareTag("Destructible") && generalHitSounds.Length > 0) {
-                SoundManager.PlaySFX(generalHitSounds[Random.Range(0, generalHitSounds.Length)], false, 0, (SoundManager.GetVolumeSFX() * 0.7f), UnityEngine.Random.Range(0.8f, 1.2f), transform.position, null, SoundDuckingSetting.DoNotDuck);
+                SoundManager.PlaySFX(generalHitSounds[Random.Range(0, generalHitSounds.Length)], false, 0, (SoundManager.GetVolumeSFX() * 0.7f), Random.Range(0.8f, 1.2f), transform.position, null, SoundDuckingSetting.DoNotDuck);
             }
         }
     }
@@ -235,7 +235,7 @@ public class ProjectileBase : MonoBehaviour {
         blackholeInstance.GetComponent<Blackhole>().CallImplosion();
 
         if (blackholeSpawnSound) {
-            SoundManager.PlaySFX(blackholeSpawnSound, false, 0, (SoundManager.GetVolumeSFX() * 0.8f), UnityEngine.Random.Range(0.9f, 1.1f), transform.position, null, SoundDuckingSetting.DoNotDuck);
+            SoundManager.PlaySFX(blackholeSpawnSound, false, 0, (SoundManager.GetVolumeSFX() * 0.8f), Random.Range(0.9f, 1.1f), transform.position, null, SoundDuckingSetting.DoNotDuck);
         }
         CallProjectileDestroy();
     }

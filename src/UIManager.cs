@@ -921,7 +921,7 @@ public class UIManager : MonoBehaviour
         {
             // Needs a PoolManager pool named "PoolManager". The spawn position is overwritten
             // below once the mouse point is known.
-            Transform decalFX = PathologicalGames.PoolManager.Pools["PoolManager"].Spawn(bulletHoleParticle, transform.position, Quaternion.identity);
+            Transform decalFX = PoolManager.Pools["PoolManager"].Spawn(bulletHoleParticle, transform.position, Quaternion.identity);
             // Parenting to menuCanvas keeps the decal inside the menu canvas and its draw order.
             decalFX.SetParent(menuCanvas.transform);
             decalFX.localRotation = Quaternion.identity;
